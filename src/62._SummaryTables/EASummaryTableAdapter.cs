@@ -1,0 +1,174 @@
+using System;
+using System.Data.SqlClient;
+using System.Configuration;
+
+namespace ZentaRa
+{
+	public partial class EASummaryTableAdapter
+	{
+		private SqlDataAdapter _adapter;
+		private SqlConnection _connection;
+		private SqlCommand[] _commandCollection;
+		private bool _clearBeforeFill;
+        private DateTime _datetime;
+		private ConnectionStringSettings _cs;
+
+		public static short GetHourSection(DateTime dt)
+		{
+			short Signal = 0;
+			// find 15 minute section of hour
+			if (dt.Minute >= 00 && dt.Minute < 15)
+			{
+				Signal = 1;
+			}
+			else if (dt.Minute >= 15 && dt.Minute < 30)
+			{
+				Signal = 2;
+			}
+			else if (dt.Minute >= 30 && dt.Minute < 45)
+			{
+				Signal = 3;
+			}
+			else 
+			{
+				Signal = 4;
+			}
+			return Signal;
+		}
+
+        public static short GetDateTimePeriod(DateTime dt)
+		{
+			// need to get number of hour and find 15 minute section that it is in.
+			short Section = GetHourSection(dt);
+			return (short)((short)(Convert.ToInt16(dt.Hour) * 10)  
+				+ Section);
+		}
+
+		public short Period
+		{
+            get { return GetDateTimePeriod(_datetime); }
+		}
+
+		public short Section
+		{
+			get { return GetHourSection(_datetime); }
+		}
+
+        /// <summary>
+        /// Return section based on local time instead of GMT.
+        /// </summary>
+        private short LocalSection
+        {
+            get { return GetHourSection(_datetime.ToLocalTime()); }
+        }
+
+
+		//Return the previous time period from the _datetime supplied, less time periods - 15 minutes
+		private short PreviousPeriod(int less)
+		{
+			if (less > 0 && less < 4)
+			{
+				int lessMinutes = -15 * less;
+				return GetDateTimePeriod(_datetime.AddMinutes(lessMinutes));
+			}
+			else
+			{
+				return Period;
+			}
+		}
+
+        public EASummaryTableAdapter(DateTime dt, ConnectionStringSettings cs)
+		{
+			this._datetime = dt;
+			this._cs = cs;
+			this.ClearBeforeFill = true;
+			this.InitConnection();
+			this.InitCommandCollection();
+			this.InitAdapter();
+		}
+
+        public EASummaryTableAdapter(ConnectionStringSettings cs)
+		{
+			this._datetime = DateTime.MaxValue;
+			this._cs = cs;
+			this.ClearBeforeFill = true;
+			this.InitConnection();
+			this.InitAdapter();
+		}
+
+		private SqlDataAdapter Adapter
+		{
+			get
+			{
+				if ((_adapter == null))
+				{
+					this.InitAdapter();
+				}
+				return _adapter;
+			}
+		}
+
+
+		internal SqlConnection Connection
+		{
+			get
+			{
+				if ((_connection == null))
+				{
+					this.InitConnection();
+				}
+				return _connection;
+			}
+			set
+			{
+				_connection = value;
+				if ((this.Adapter.InsertCommand != null))
+				{
+					this.Adapter.InsertCommand.Connection = value;
+				}
+
+				if ((this.Adapter.DeleteCommand != null))
+				{
+					this.Adapter.DeleteCommand.Connection = value;
+				}
+
+				if ((this.Adapter.UpdateCommand != null))
+				{
+					this.Adapter.UpdateCommand.Connection = value;
+				}
+
+				for (int tempInt = 0; (tempInt < this.CommandCollection.Length); tempInt = (tempInt + 1))
+				{
+					if ((this.CommandCollection[tempInt] != null))
+					{
+						this.CommandCollection[tempInt].Connection = value;
+					}
+				}
+			}
+		}
+
+		protected SqlCommand[] CommandCollection
+		{
+			get
+			{
+				if ((_commandCollection == null))
+				{
+					this.InitCommandCollection();
+				}
+				return _commandCollection;
+			}
+		}
+
+		public bool ClearBeforeFill
+		{
+			get
+			{
+				return _clearBeforeFill;
+			}
+			set
+			{
+				_clearBeforeFill = value;
+			}
+		}
+	}
+}
