@@ -13,6 +13,11 @@ namespace ZentaRa
         private DateTime _datetime;
 		private ConnectionStringSettings _cs;
 
+		private static readonly string _SelectColumns = "ElementID, ScheduleName, Period, MeterName, MType, AtTime, Season, TOU, Area, Zone, Region, Quality, C0Plus, C0Minus, C1Plus, C1Minus, ImpMWhTotal, ExpMWhTotal, ImpMaxMWh, ExpMaxMWh, ImpOnMWh, ExpOnMWh, ImpMidMWh, ExpMidMWh, ImpOffMWh, ExpOffMWh, ImpNoTOU, ExpNoTOU, MaxMWD, OnMWD, OffMWD, MWDNoTOU, ImpMaxMWh_ACCUM, ExpMaxMWh_ACCUM, ImpOnMWh_ACCUM, ExpOnMWh_ACCUM, ImpMidMWh_ACCUM, ExpMidMWh_ACCUM, ImpOffMWh_ACCUM, ExpOffMWh_ACCUM, MaxMWD_DMD, OnMWD_DMD, OffMWD_DMD, MVarD, IncrementalCost, MaxDemandCost, OnDemandCost, OffDemandCost, DailyBaseCost, ImpWheelingCost, ExpWheelingCost, MvarDCost, ImpPFCost, ExpPFCost, FuelCost, TariffCost, ImpMWhCost, ExpMWhCost, ImpUD1Cost, ExpUD1Cost, UD2Cost, UD3Cost, HourlyAdderCost, ScheduleType, ScheduleModel, UD_VA1, UD_VA2, UD_VA3, UD_VA4, UD_VA5";
+		private static readonly string _TableName = "dbo.EASummary";
+		private static readonly string _GroupByAggregateColumns = "ElementID, ScheduleName, MeterName, MType, Season, TOU, Area, Zone, Region";
+		private static string _SelectAggregateColumns;
+
 		public static short GetHourSection(DateTime dt)
 		{
 			short Signal = 0;
@@ -157,6 +162,14 @@ namespace ZentaRa
 				}
 				return _commandCollection;
 			}
+		}
+
+		/// <summary>
+		///Initialize the adapter: rows map to EASummary and new rows are inserted.
+		///</summary>
+		private void InitAdapter()
+		{
+			this._adapter = DefaultValues.CreateAdapter("EASummary", _TableName, _SelectColumns, this.Connection);
 		}
 
 		public bool ClearBeforeFill

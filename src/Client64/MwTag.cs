@@ -1,5 +1,4 @@
 using System;
-using OpenConnect;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
@@ -7,7 +6,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 
-using TalvaNor;
 
 namespace ZentaRa
 {

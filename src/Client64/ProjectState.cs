@@ -1,5 +1,4 @@
 using System;
-using OpenConnect;
 using System.Data;
 using System.Configuration;
 using System.Data.Common;
@@ -8,8 +7,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 
-using TalvaNor;
-using OpenConnect.OpCon.Cache;
+using LordelinServerTracker;
 
 
 namespace ZentaRa

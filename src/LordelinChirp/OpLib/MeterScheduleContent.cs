@@ -24,7 +24,10 @@ namespace ZentaRa
 
         public MeterScheduleContent() { }
 
-		public MeterScheduleContent(ScheduleContent Other) {}
+		public MeterScheduleContent(ScheduleContent Other)
+		{
+			Copy(Other);
+		}
 
 		public void Copy(ScheduleContent Other)
         {

@@ -7,8 +7,6 @@ using System.Text;
 using System.Data.Common;
 using System.Collections.Generic;
 using LordelinServerTracker;
-using Lordelin.OpCon.Components;
-using Lordelin.Metadata;
 
 namespace ZentaRa
 {
