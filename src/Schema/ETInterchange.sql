@@ -6,7 +6,7 @@ CREATE TABLE [dbo].[ProjectChanges] (
     [Module] nchar(3) NOT NULL,
     [UpdateTS] timestamp NOT NULL,
     [Content] nvarchar(max) NULL,
-    PRIMARY KEY ([ElementID], [GID], [Module])
+    PRIMARY KEY ([ElementID], [GID], [Action])
 );
 
 CREATE TABLE [dbo].[ProjectState] (
@@ -16,7 +16,7 @@ CREATE TABLE [dbo].[ProjectState] (
     [Module] nchar(3) NOT NULL,
     [UpdateTS] timestamp NOT NULL,
     [Content] nvarchar(max) NULL,
-    PRIMARY KEY ([ElementID], [GID], [Module])
+    PRIMARY KEY ([ElementID], [GID], [Action])
 );
 
 CREATE TABLE [dbo].[ITRates] (

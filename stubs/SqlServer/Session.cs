@@ -255,6 +255,7 @@ public sealed class Session
     static void Error(TokenWriter w, string message, int number = 50000, byte doneToken = 0xFD)
     {
         const string server = "ZentaRaStandIn";
+        Console.Error.WriteLine($"error {number}: {message}");
         w.Byte(0xAA);
         w.UInt16(4 + 1 + 1 + 2 + message.Length * 2 + 1 + server.Length * 2 + 1 + 4);
         w.Int32(number);
