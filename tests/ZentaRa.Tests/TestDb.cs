@@ -63,21 +63,6 @@ namespace ZentaRa.Tests
         }
 
         /// <summary>
-        /// Sets an appSettings value of the running configuration; returns the previous value.
-        /// </summary>
-        public static string SetAppSetting(string key, string value)
-        {
-            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(
-                new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile },
-                ConfigurationUserLevel.None);
-            string previous = config.AppSettings.Settings[key].Value;
-            config.AppSettings.Settings[key].Value = value;
-            config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
-            return previous;
-        }
-
-        /// <summary>
         /// A summary row of the table filled by an adapter.
         /// </summary>
         public static DataRow AddSummary(DataTable table, string element, string schedule, DateTime at, float impMaxMWh)
