@@ -46,18 +46,8 @@ namespace LordelinServerTracker
             DataTable table = null;
             try
             {
-                DbProviderFactory factory = DbProviderFactories.GetFactory(cs.ProviderName);
-                using (DbConnection connection = factory.CreateConnection())
-                {
-                    connection.ConnectionString = cs.ConnectionString;
-                    DbCommand command = factory.CreateCommand();
-                    command.Connection = connection;
-                    command.CommandText = query;
-                    DbDataAdapter adapter = factory.CreateDataAdapter();
-                    adapter.SelectCommand = command;
-                    table = new DataTable();
-                    adapter.Fill(table);
-                }
+                table = new DataTable();
+                CreateDataAdapter(cs, query).Fill(table);
             }
             catch (Exception ex)
             {
@@ -65,6 +55,21 @@ namespace LordelinServerTracker
                 table = null;
             }
             return table;
+        }
+
+        /// <summary>
+        /// An adapter whose SelectCommand runs query on a connection of the settings.
+        /// </summary>
+        internal static DbDataAdapter CreateDataAdapter(ConnectionStringSettings cs, string query)
+        {
+            DbProviderFactory factory = DbProviderFactories.GetFactory(cs.ProviderName);
+            DbCommand command = factory.CreateCommand();
+            command.Connection = factory.CreateConnection();
+            command.Connection.ConnectionString = cs.ConnectionString;
+            command.CommandText = query;
+            DbDataAdapter adapter = factory.CreateDataAdapter();
+            adapter.SelectCommand = command;
+            return adapter;
         }
 
         /// <summary>

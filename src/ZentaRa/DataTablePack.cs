@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Data;
 using System.Data.Common;
+using LordelinServerTracker;
 
 namespace ZentaRa
 {
@@ -52,15 +53,7 @@ namespace ZentaRa
 
             try
             {
-                DbProviderFactory factory = DbProviderFactories.GetFactory(css.ProviderName);
-                DbConnection connection = factory.CreateConnection();
-                connection.ConnectionString = css.ConnectionString;
-                DbCommand command = factory.CreateCommand();
-                command.Connection = connection;
-                command.CommandText = m_Sql;
-
-                DbDataAdapter reader = factory.CreateDataAdapter();
-                reader.SelectCommand = command;
+                DbDataAdapter reader = DataConsistencyAccess.CreateDataAdapter(css, m_Sql);
                 DataTable table = new DataTable();
                 reader.Fill(table);
 
@@ -71,7 +64,7 @@ namespace ZentaRa
 
                 if (m_Updatable)
                 {
-                    DbCommandBuilder builder = factory.CreateCommandBuilder();
+                    DbCommandBuilder builder = DbProviderFactories.GetFactory(css.ProviderName).CreateCommandBuilder();
                     builder.DataAdapter = reader;
                     adapter = reader;
                 }

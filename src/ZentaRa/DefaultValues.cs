@@ -62,9 +62,7 @@ namespace ZentaRa
             foreach (string name in names)
             {
                 tableMapping.ColumnMappings.Add(name, name);
-                SqlParameter parameter = new SqlParameter("@" + name, null);
-                parameter.SourceColumn = name;
-                adapter.InsertCommand.Parameters.Add(parameter);
+                adapter.InsertCommand.Parameters.Add(new SqlParameter { ParameterName = "@" + name, SourceColumn = name });
             }
             return adapter;
         }

@@ -80,6 +80,19 @@ namespace ZentaRa.Tests
             Assert.Contains("Cannot open database", message);
         }
 
+        // Job 20: a server with no connection string, and SQL that fails, give null and a message.
+        [Fact]
+        public void MissingSettingsAndFailingQueriesGiveNull()
+        {
+            Assert.Null(DataConsistencyAccess.GetConnectionStringSettings(3, DATABASE_ENTITIES.INTERCHANGE, "ETInterchange"));
+            string message = null;
+            Assert.Null(DataConsistencyAccess.CreateDbConnection(null, ref message));
+            Assert.NotNull(message);
+            ConnectionStringSettings cs = DataConsistencyAccess.GetConnectionStringSettings(1, DATABASE_ENTITIES.INTERCHANGE, "ETInterchange");
+            Assert.Null(DataConsistencyAccess.GetDataTable(cs, "SELECT * FROM NoSuchTable"));
+            Assert.Equal(0, DataConsistencyAccess.GetDataTable(cs, "SELECT * FROM ITRates WHERE 1 = 0").Rows.Count);
+        }
+
         /// <summary>
         /// An InterchangeClient in an application domain of its own, whose configuration says "PSMS Mode" 1.
         /// </summary>
