@@ -257,52 +257,11 @@ public sealed class ParameterReader
         object value;
         switch (type)
         {
-            case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x6E: case 0x24: // INTN BITN FLTN DATETIMN MONEYN GUID
+            case 0x26: case 0x68: case 0x6D: case 0x6F: // INTN BITN FLTN DATETIMN
                 Skip(1);
                 value = Fixed(type, Byte());
                 break;
-            case 0x30: value = Fixed(0x26, 1); break; // INT1
-            case 0x32: value = Fixed(0x68, 1); break; // BIT
-            case 0x34: value = Fixed(0x26, 2); break; // INT2
-            case 0x38: value = Fixed(0x26, 4); break; // INT4
-            case 0x7F: value = Fixed(0x26, 8); break; // INT8
-            case 0x3B: value = Fixed(0x6D, 4); break; // FLT4
-            case 0x3E: value = Fixed(0x6D, 8); break; // FLT8
-            case 0x3D: value = Fixed(0x6F, 8); break; // DATETIME
-            case 0x3A: value = Fixed(0x6F, 4); break; // SMALLDATETIME
-            case 0x6A: case 0x6C: // DECIMALN NUMERICN
-            {
-                Skip(2);
-                int scale = Byte(), length = Byte();
-                if (length == 0)
-                {
-                    value = null;
-                    break;
-                }
-                bool positive = Byte() == 1;
-                var magnitude = new System.Numerics.BigInteger(Take(length - 1), isUnsigned: true);
-                value = (positive ? 1 : -1) * (double)magnitude / Math.Pow(10, scale);
-                break;
-            }
-            case 0x28: case 0x2A: // DATEN DATETIME2N
-            {
-                int scale = type == 0x2A ? Byte() : 0, length = Byte();
-                if (length == 0)
-                {
-                    value = null;
-                    break;
-                }
-                byte[] bytes = Take(length);
-                int timeLength = length - 3;
-                long time = 0;
-                for (int i = timeLength - 1; i >= 0; i--)
-                    time = (time << 8) | bytes[i];
-                int days = bytes[timeLength] | (bytes[timeLength + 1] << 8) | (bytes[timeLength + 2] << 16);
-                var date = DateTime.MinValue.AddDays(days).AddTicks(time * (long)Math.Pow(10, 7 - scale));
-                value = TokenWriter.StoredDateTime(date);
-                break;
-            }
-            case 0xE7: case 0xEF: case 0xA7: case 0xAF: // NVARCHAR NCHAR VARCHAR CHAR
+            case 0xE7: case 0xEF: // NVARCHAR NCHAR
             case 0xA5: case 0xAD: // VARBINARY BINARY
             {
                 int maxLength = UInt16();
@@ -310,9 +269,7 @@ public sealed class ParameterReader
                 if (text)
                     Skip(5); // collation
                 byte[] bytes = maxLength == 0xFFFF ? PartiallyLengthPrefixed() : Variable();
-                value = bytes == null ? null
-                    : !text ? bytes
-                    : type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(bytes) : Encoding.Latin1.GetString(bytes);
+                value = bytes == null || !text ? bytes : Encoding.Unicode.GetString(bytes);
                 break;
             }
             default:
@@ -357,14 +314,10 @@ public sealed class ParameterReader
                 return bytes[0] != 0 ? 1L : 0L;
             case 0x6D:
                 return length == 4 ? BitConverter.ToSingle(bytes) : BitConverter.ToDouble(bytes);
-            case 0x6F:
+            default:
                 return TokenWriter.StoredDateTime(length == 4
                     ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(bytes, 0)).AddMinutes(BitConverter.ToUInt16(bytes, 2))
                     : TokenWriter.FromTds(BitConverter.ToInt32(bytes, 0), BitConverter.ToUInt32(bytes, 4)));
-            case 0x6E:
-                return (length == 4 ? BitConverter.ToInt32(bytes) : ((long)BitConverter.ToInt32(bytes, 0) << 32) | BitConverter.ToUInt32(bytes, 4)) / 10000.0;
-            default:
-                return new Guid(bytes).ToString();
         }
     }
 }
