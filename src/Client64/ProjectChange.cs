@@ -560,12 +560,12 @@ namespace ZentaRa
         {
             return new ProjectChange
             {
-                m_ElementID = String.Copy(this.m_ElementID),
+                m_ElementID = this.m_ElementID,
                 m_GID = this.m_GID,
-                m_Module = String.Copy(this.m_Module),
-                m_Action = String.Copy(this.m_Action),
+                m_Module = this.m_Module,
+                m_Action = this.m_Action,
                 m_UpdateTS = this.m_UpdateTS,
-                m_Content = String.Copy(this.m_Content)
+                m_Content = this.m_Content
             };
         }
     }

@@ -47,15 +47,16 @@ namespace LordelinServerTracker
         /// <summary>
         /// Find the active server and start the poll.
         /// </summary>
-        /// <returns>True if an active server was found.</returns>
+        /// <returns>True once the poll follows the servers.</returns>
         public bool Run()
         {
-            m_ActiveServer = FindActiveServer();
+            // While no server answers, server 1 counts as active.
+            m_ActiveServer = Math.Max(FindActiveServer(), 1u);
             if (null == m_Poll)
             {
                 m_Poll = new Timer(Poll, null, m_PollMilliseconds, Timeout.Infinite);
             }
-            return (0 != m_ActiveServer);
+            return true;
         }
 
         public uint GetActiveServer()

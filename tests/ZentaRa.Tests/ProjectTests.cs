@@ -45,6 +45,16 @@ namespace ZentaRa.Tests
             Assert.Null(none.UpdateTS);
         }
 
+        // Job 7: the default entry of an element with no changes can be cloned.
+        [Fact]
+        public void DefaultProjectChangeClones()
+        {
+            string element = TestDb.Unique("NEW");
+            ProjectChange clone = (ProjectChange)Assert.Single(ProjectChange.GetElementProjectChanges(s_Interchange, element)).Clone();
+            Assert.Equal(element, clone.ID);
+            Assert.Null(clone.Content);
+        }
+
         // Job 7: module and action names that are not known.
         [Fact]
         public void UnknownModuleAndDeletedAction()

@@ -84,6 +84,29 @@ namespace ZentaRa.Tests
             Assert.Null(Schedule.GetSchedules(s_Client, from).dt.Rows.Find(meterName));
         }
 
+        // Job 16: a schedule saved from its second element keeps the stored Buy/Sell.
+        [Fact]
+        public void ScheduleSavedFromItsSecondElementKeepsItsModel()
+        {
+            string from = TestDb.Unique("A"), to = TestDb.Unique("B"), name = TestDb.Unique("Sched");
+            Schedule meter = NewSchedule(name, from, to, ScheduleContentType.Meter);
+            meter.Model = ScheduleModel.Buy;
+            DataTablePack pack = Schedule.GetSchedules(s_Client, from);
+            Store(pack, meter);
+            Assert.Equal(1, Schedule.UpdateDB(pack));
+
+            pack = Schedule.GetSchedules(s_Client, to);
+            DataRow row = pack.dt.Rows.Find(name);
+            Schedule reversed = new Schedule(row, to);
+            reversed.RampUp = 20;
+            reversed.Update(row);
+            Assert.Equal(1, Schedule.UpdateDB(pack));
+
+            Schedule read = new Schedule(Schedule.GetSchedules(s_Client, from).dt.Rows.Find(name), from);
+            Assert.Equal(20, read.RampUp);
+            Assert.Equal(ScheduleModel.Buy, read.Model);
+        }
+
         // Job 16: the cache holds each schedule under both of its elements, reversed for the second.
         [Fact]
         public void CacheFormListsScheduleUnderBothElements()

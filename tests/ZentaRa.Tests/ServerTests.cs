@@ -115,22 +115,32 @@ namespace ZentaRa.Tests
             public bool UnHook() { return m_Client.UnHookServerCallback(m_Handler); }
         }
 
-        // Job 20: multi-server mode follows the lowest-numbered PM server that answers.
-        [Fact]
-        public void MultiServerModeFollowsTheActivePMServer()
+        private static AppDomain CreateMultiServerDomain()
         {
             string config = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
             string multiServerConfig = Path.Combine(Path.GetDirectoryName(config), "MultiServer.config");
             File.WriteAllText(multiServerConfig, File.ReadAllText(config).Replace("\"PSMS Mode\" value=\"0\"", "\"PSMS Mode\" value=\"1\""));
-            AppDomain domain = AppDomain.CreateDomain("MultiServer", null, new AppDomainSetup
+            return AppDomain.CreateDomain("MultiServer", null, new AppDomainSetup
             {
                 ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
                 ConfigurationFile = multiServerConfig
             });
+        }
+
+        private static MultiServerClient CreateMultiServerClient(AppDomain domain)
+        {
+            return (MultiServerClient)domain.CreateInstanceAndUnwrap(typeof(MultiServerClient).Assembly.FullName, typeof(MultiServerClient).FullName);
+        }
+
+        // Job 20: multi-server mode follows the lowest-numbered PM server that answers.
+        [Fact]
+        public void MultiServerModeFollowsTheActivePMServer()
+        {
+            AppDomain domain = CreateMultiServerDomain();
             Process first = null, second = null;
             try
             {
-                MultiServerClient client = (MultiServerClient)domain.CreateInstanceAndUnwrap(typeof(MultiServerClient).Assembly.FullName, typeof(MultiServerClient).FullName);
+                MultiServerClient client = CreateMultiServerClient(domain);
                 second = StartPMServer(ConfigurationManager.AppSettings["PM PipeName2"]);
                 client.Create();
                 Assert.Equal(2u, client.ServerNumber);
@@ -151,6 +161,29 @@ namespace ZentaRa.Tests
             finally
             {
                 Stop(first);
+                Stop(second);
+                AppDomain.Unload(domain);
+            }
+        }
+
+        // Job 20: a client made while no PM server answers starts on server 1 and follows the first to come up.
+        [Fact]
+        public void MultiServerClientMadeWithNoServerUpFollowsTheFirstToAnswer()
+        {
+            AppDomain domain = CreateMultiServerDomain();
+            Process second = null;
+            try
+            {
+                MultiServerClient client = CreateMultiServerClient(domain);
+                client.Create();
+                Assert.Equal(1u, client.ServerNumber);
+
+                second = StartPMServer(ConfigurationManager.AppSettings["PM PipeName2"]);
+                Assert.True(SpinWait.SpinUntil(() => client.Raised == 2, 10000));
+                Assert.Equal("PMServer2", client.SettingsName);
+            }
+            finally
+            {
                 Stop(second);
                 AppDomain.Unload(domain);
             }

@@ -150,6 +150,17 @@ namespace ZentaRa.Tests
             Assert.Equal(new DateTime(2025, 4, 1), calendar.GetDayOfYearStart(new DateTime(2026, 2, 15)));
         }
 
+        // Job 14: a year that starts after the December end date.
+        [Fact]
+        public void YearStartingInDecember()
+        {
+            ManagedCalendar calendar = new ManagedCalendar(new Calendar("CAL", null, "<Calendar ID=\"CAL\" YearIn=\"0\" DecEndDate=\"20\" />"));
+            Assert.Equal(new DateTime(2026, 12, 21), calendar.GetDayOfYearStart(new DateTime(2026, 12, 25)));
+            Assert.Equal(new DateTime(2025, 12, 21), calendar.GetDayOfYearStart(new DateTime(2026, 12, 10)));
+            calendar = new ManagedCalendar(new Calendar("CAL", null, "<Calendar ID=\"CAL\" YearIn=\"0\" />"));
+            Assert.Equal(new DateTime(2026, 1, 1), calendar.GetDayOfYearStart(new DateTime(2026, 7, 1)));
+        }
+
         // Job 14: empty, "OVERWRITE" and broken content keep the defaults.
         [Theory]
         [InlineData("")]

@@ -37,7 +37,7 @@ namespace ZentaRa
 				m_RampUp = Other.RampUp;
 				m_RampDown = Other.RampDown;
 				m_Type = Other.Type;
-				m_Model = Other.Model;
+				m_Model = Other.m_Model;
 				m_MW = Other.MW;
 				m_TariffID = Other.TariffID;
 				m_MarketQuote = Other.MarketQuote;

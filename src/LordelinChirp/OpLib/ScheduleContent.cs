@@ -15,7 +15,7 @@ namespace ZentaRa
         protected int m_RampUp = 10;
         protected int m_RampDown = 10;
         protected ScheduleType m_Type = ScheduleType.Dynamic;
-        protected ScheduleModel m_Model;
+        internal ScheduleModel m_Model;
         protected string m_MW = string.Empty;
         protected string m_TariffID = string.Empty;
         protected float m_MarketQuote;

@@ -530,7 +530,7 @@ namespace ZentaRa
             switch (m_YearIn)
             {
                 case 0: // December
-                    bg  = new DateTime(dt.Year - 1, 12, m_DecEndDate, 0,0,0, DateTimeKind.Local);
+                    bg  = new DateTime(dt.Year, 12, m_DecEndDate, 0,0,0, DateTimeKind.Local);
                     bg  = bg.AddDays(1);
                     end = bg.AddYears(1);
                     break;
