@@ -179,8 +179,8 @@ namespace ZentaRa
             Command.CommandText = SQLAsString;
 
 
-            SqlParameter ParameterContent = new SqlParameter("@Content", SqlDbType.NVarChar, Content.Length);
-            ParameterContent.Value = m_Content;
+            SqlParameter ParameterContent = new SqlParameter("@Content", SqlDbType.NVarChar, (null == Content) ? 0 : Content.Length);
+            ParameterContent.Value = (null == m_Content) ? (object)DBNull.Value : m_Content;
             Command.Parameters.Add(ParameterContent);
 
             SqlParameter ParameterModule = new SqlParameter("@Module", SqlDbType.NChar, 3);
@@ -215,10 +215,10 @@ namespace ZentaRa
             {
                 try
                 {
-                    DbCommand Command = GetUpdateSQLCommand(cs);
+                    using DbCommand Command = GetUpdateSQLCommand(cs);
                     DbProviderFactory provider = DbProviderFactories.GetFactory(cs.ProviderName);
 
-                    DbConnection Connection = provider.CreateConnection();
+                    using DbConnection Connection = provider.CreateConnection();
                     Connection.ConnectionString = cs.ConnectionString;
                     Command.Connection = Connection;
 
@@ -231,6 +231,7 @@ namespace ZentaRa
                     String strMsg = "There's error when update record to SQL server. "+
                         "Please check the <connectionStrings> section in your NORRITIX.exe.config file, "+
                         "and make sure the SQL server is in service.\n\nError message: "+e.Message;
+                    throw new DataException(strMsg, e);
                 }
             }
 
@@ -266,10 +267,10 @@ namespace ZentaRa
             {
                 try
                 {
-                    DbCommand Command = GetDeleteSQLCommand(cs);
+                    using DbCommand Command = GetDeleteSQLCommand(cs);
                     DbProviderFactory provider = DbProviderFactories.GetFactory(cs.ProviderName);
 
-                    DbConnection Connection = provider.CreateConnection();
+                    using DbConnection Connection = provider.CreateConnection();
                     Connection.ConnectionString = cs.ConnectionString;
                     Command.Connection = Connection;
 
@@ -282,6 +283,7 @@ namespace ZentaRa
                     String strMsg = "There's error when Delete record in SQL server. " +
                         "Please check the <connectionStrings> section in your NORRITIX.exe.config file, " +
                         "and make sure the SQL server is in service.\n\nError message: " + e.Message;
+                    throw new DataException(strMsg, e);
                 }
             }
 
@@ -316,8 +318,8 @@ namespace ZentaRa
             ParameterModule.Value = m_Module;
             Command.Parameters.Add(ParameterModule);
 
-            SqlParameter ParameterContent = new SqlParameter("@Content", SqlDbType.NVarChar, Content.Length);
-            ParameterContent.Value = m_Content;
+            SqlParameter ParameterContent = new SqlParameter("@Content", SqlDbType.NVarChar, (null == Content) ? 0 : Content.Length);
+            ParameterContent.Value = (null == m_Content) ? (object)DBNull.Value : m_Content;
             Command.Parameters.Add(ParameterContent);
 
             return Command;
@@ -330,10 +332,10 @@ namespace ZentaRa
             {
                 try
                 {
-                    DbCommand Command = GetInsertSQLCommand(cs);
+                    using DbCommand Command = GetInsertSQLCommand(cs);
                     DbProviderFactory provider = DbProviderFactories.GetFactory(cs.ProviderName);
 
-                    DbConnection Connection = provider.CreateConnection();
+                    using DbConnection Connection = provider.CreateConnection();
                     Connection.ConnectionString = cs.ConnectionString;
                     Command.Connection = Connection;
 
@@ -346,6 +348,7 @@ namespace ZentaRa
                     String strMsg = "There's error when Insert record to SQL server. " +
                         "Please check the <connectionStrings> section in your NORRITIX.exe.config file, " +
                         "and make sure the SQL server is in service.\n\nError message: " + e.Message;
+                    throw new DataException(strMsg, e);
                 }
             }
 
@@ -428,10 +431,10 @@ namespace ZentaRa
             {
                 try
                 {
-                    DbCommand Command = c;
+                    using DbCommand Command = c;
                     DbProviderFactory provider = DbProviderFactories.GetFactory(cs.ProviderName);
 
-                    DbConnection Connection = provider.CreateConnection();
+                    using DbConnection Connection = provider.CreateConnection();
                     Connection.ConnectionString = cs.ConnectionString;
                     Command.Connection = Connection;
 
@@ -444,6 +447,7 @@ namespace ZentaRa
                     String strMsg = "There's error when execute command on SQL server. " +
                         "Please check the <connectionStrings> section in your NORRITIX.exe.config file, " +
                         "and make sure the SQL server is in service.\n\nError message: " + e.Message;
+                    throw new DataException(strMsg, e);
                 }
             }
 
@@ -547,7 +551,12 @@ namespace ZentaRa
         {
             if (obj is ProjectChange)
             {
-                return -1;
+                ProjectChange Other = obj as ProjectChange;
+                int result = String.Compare(m_ElementID, Other.m_ElementID);
+                if (0 != result) return result;
+                result = m_GID.CompareTo(Other.m_GID);
+                if (0 != result) return result;
+                return String.Compare(m_Module, Other.m_Module);
             }
 
             throw new ArgumentException("CompareTo() argument is not a ProjectChange", "obj");
@@ -565,7 +574,8 @@ namespace ZentaRa
                 m_Module = this.m_Module,
                 m_Action = this.m_Action,
                 m_UpdateTS = this.m_UpdateTS,
-                m_Content = this.m_Content
+                m_Content = this.m_Content,
+                m_Valid = this.m_Valid
             };
         }
     }

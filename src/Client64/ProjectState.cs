@@ -55,7 +55,7 @@ namespace ZentaRa
         public ProjectState(DataRow Data)
         {
             m_ElementID = SafeGet.String(Data["ElementID"]).Trim();
-            m_GID = SafeGet.UInt32(Data["GID"]);
+            m_GID = (UInt32)SafeGet.Int64(Data["GID"]);
             m_Action = SafeGet.String(Data["Action"]);
             m_Module = SafeGet.String(Data["Module"]);
             m_UpdateTS = Data["UpdateTS"];
@@ -160,7 +160,7 @@ namespace ZentaRa
             ParameterElementID.Value = m_ElementID;
             Command.Parameters.Add(ParameterElementID);
 
-            SqlParameter ParameterGID = new SqlParameter("@GID", SqlDbType.Int);
+            SqlParameter ParameterGID = new SqlParameter("@GID", SqlDbType.BigInt);
             ParameterGID.Value = m_GID;
             Command.Parameters.Add(ParameterGID);
 
@@ -215,7 +215,7 @@ namespace ZentaRa
             ParameterElementID.Value = m_ElementID;
             Command.Parameters.Add(ParameterElementID);
 
-            SqlParameter ParameterGID = new SqlParameter("@GID", SqlDbType.Int);
+            SqlParameter ParameterGID = new SqlParameter("@GID", SqlDbType.BigInt);
             ParameterGID.Value = m_GID;
             Command.Parameters.Add(ParameterGID);
 
@@ -289,10 +289,10 @@ namespace ZentaRa
             Int32 Result = 0;
             if (cs != null)
             {
-                DbCommand Command = c;
+                using DbCommand Command = c;
                 DbProviderFactory provider = DbProviderFactories.GetFactory(cs.ProviderName);
 
-                DbConnection Connection = provider.CreateConnection();
+                using DbConnection Connection = provider.CreateConnection();
                 Connection.ConnectionString = cs.ConnectionString;
                 Command.Connection = Connection;
 
@@ -397,12 +397,17 @@ namespace ZentaRa
         //
         int IComparable.CompareTo(object obj)
         {
-            if (obj is ProjectChange)
+            if (obj is ProjectState)
             {
-                return -1;
+                ProjectState Other = obj as ProjectState;
+                int result = String.Compare(m_ElementID, Other.m_ElementID);
+                if (0 != result) return result;
+                result = m_GID.CompareTo(Other.m_GID);
+                if (0 != result) return result;
+                return String.Compare(m_Module, Other.m_Module);
             }
 
-            throw new ArgumentException("CompareTo() argument is not a ProjectChange", "obj");
+            throw new ArgumentException("CompareTo() argument is not a ProjectState", "obj");
         }
 
         //
@@ -417,7 +422,8 @@ namespace ZentaRa
                 m_Module = m_Module,
                 m_Action = m_Action,
                 m_UpdateTS = m_UpdateTS,
-                m_Content = m_Content
+                m_Content = m_Content,
+                m_Valid = m_Valid
             };
         }
      

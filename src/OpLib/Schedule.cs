@@ -513,7 +513,7 @@ namespace ZentaRa
                         object obj = dr[0];
                         if (obj is string)
                         {
-                            re.Add(obj.ToString().Trim().ToUpper());
+                            re.Add(obj.ToString().Trim().ToUpper(CultureInfo.InvariantCulture));
                         }
                     }
                     catch { }
@@ -597,8 +597,8 @@ namespace ZentaRa
             {
                 try
                 {
-					DbCommand dc = c;
-					DbConnection oleConnection = DbProviderFactories.GetFactory(cs.ProviderName).CreateConnection();
+					using DbCommand dc = c;
+					using DbConnection oleConnection = DbProviderFactories.GetFactory(cs.ProviderName).CreateConnection();
                     oleConnection.ConnectionString = cs.ConnectionString;
                     dc.Connection = oleConnection;
                     oleConnection.Open();
@@ -736,7 +736,7 @@ namespace ZentaRa
 
 				if (m_Reverse)
                 {
-                    switch (value)
+                    switch (sm)
                     {
                         case ScheduleModel.Buy: sm = ScheduleModel.Sell; break;
                         case ScheduleModel.Sell: sm = ScheduleModel.Buy; break;

@@ -11,7 +11,7 @@ CREATE TABLE [dbo].[ProjectChanges] (
 
 CREATE TABLE [dbo].[ProjectState] (
     [ElementID] nvarchar(25) NOT NULL,
-    [GID] int NOT NULL,
+    [GID] bigint NOT NULL,
     [Action] nchar(3) NOT NULL,
     [Module] nchar(3) NOT NULL,
     [UpdateTS] timestamp NOT NULL,

@@ -18,7 +18,7 @@ CREATE TABLE [dbo].[MAZDescriptions] (
 );
 
 CREATE TABLE [dbo].[HistoryTags] (
-    [TAGID] smallint NOT NULL,
+    [TAGID] int NOT NULL,
     [AtTime] datetime NOT NULL,
     [FlValue] real NULL,
     [PtType] tinyint NULL,

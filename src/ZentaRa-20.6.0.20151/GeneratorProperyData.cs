@@ -596,6 +596,36 @@ namespace ZentaRa
             if (0 != result) return result;
 
             result = LCostIncr29.CompareTo(Other.LCostIncr29);
+            if (0 != result) return result;
+
+            result = FuelCost0.CompareTo(Other.FuelCost0);
+            if (0 != result) return result;
+
+            result = FuelCost1.CompareTo(Other.FuelCost1);
+            if (0 != result) return result;
+
+            result = FuelCost2.CompareTo(Other.FuelCost2);
+            if (0 != result) return result;
+
+            result = FuelCost3.CompareTo(Other.FuelCost3);
+            if (0 != result) return result;
+
+            result = FuelCost4.CompareTo(Other.FuelCost4);
+            if (0 != result) return result;
+
+            result = FuelCost5.CompareTo(Other.FuelCost5);
+            if (0 != result) return result;
+
+            result = FuelCost6.CompareTo(Other.FuelCost6);
+            if (0 != result) return result;
+
+            result = FuelCost7.CompareTo(Other.FuelCost7);
+            if (0 != result) return result;
+
+            result = FuelCost8.CompareTo(Other.FuelCost8);
+            if (0 != result) return result;
+
+            result = FuelCost9.CompareTo(Other.FuelCost9);
 
             return result;
         } // End of method CompareTo

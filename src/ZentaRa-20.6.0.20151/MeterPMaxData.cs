@@ -21,7 +21,7 @@ namespace ZentaRa
         // This makes a deep copy of all relavent content from the other into this.
         public void Copy(MeterPMaxData Other)
         {
-            if (!System.Object.ReferenceEquals(this, Other))
+            if (null != Other && !System.Object.ReferenceEquals(this, Other))
             {
                 PMaxCalculationType = Other.PMaxCalculationType;
                 UserDefinedPercent = Other.UserDefinedPercent;

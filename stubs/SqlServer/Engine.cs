@@ -1,6 +1,6 @@
 // Part of the SQL Server stand-in: the databases, kept in SQLite, and the one place where the T-SQL that
 // SQLite lacks is translated (multi-part names, CAST to smalldatetime, TOP WITH TIES, IDENTITY,
-// nvarchar(max) and timestamp/rowversion columns).
+// nvarchar(max), binary literals and timestamp/rowversion columns).
 using System.Data;
 using System.Globalization;
 using System.Text;
@@ -258,6 +258,7 @@ public static class SqlText
     static readonly Regex Top = new(@"^(\s*SELECT\s+)TOP\s*\(?\s*(\d+)\s*\)?(\s+WITH\s+TIES)?", Options);
     static readonly Regex Identity = new(@"\bint\s+IDENTITY\s*(?:\(\s*\d+\s*,\s*\d+\s*\))?", Options);
     static readonly Regex MaxLength = new(@"\(\s*max\s*\)", Options);
+    static readonly Regex BinaryLiteral = new(@"\b0x([0-9A-F]+)\b", Options);
     static readonly Regex RowVersion = new(@"\b(timestamp|rowversion)\b(?:\s+NOT\s+NULL)?", Options);
     static readonly Regex StoredDateTime = new(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d(\.\d+)?$");
 
@@ -313,6 +314,7 @@ public static class SqlText
         sql = TwoPartName.Replace(sql, "");
         sql = CastToDateTime.Replace(sql, "$1");
         sql = MaxLength.Replace(sql, "(2147483647)");
+        sql = BinaryLiteral.Replace(sql, "X'$1'");
         if (Regex.IsMatch(sql, @"^\s*CREATE\s+TABLE", Options))
         {
             sql = Identity.Replace(sql, "INTEGER");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Data;
 using System.Linq;
 using LordelinServerTracker;
 using Xunit;
@@ -17,12 +18,14 @@ namespace ZentaRa.Tests
         [Fact]
         public void ProjectChangesAreAddedUpdatedListedAndDeleted()
         {
+            // One pooled connection: each call must give its connection back.
+            ConnectionStringSettings cs = TestDb.OneConnection(s_Interchange);
             string element = TestDb.Unique("PC");
             ProjectChange change = new ProjectChange(element, 4101, "Mod", "SSM", "<first/>");
-            Assert.Equal(1, change.AddToDB(s_Interchange));
-            Assert.Equal(1, new ProjectChange(element, 4102, "Mod", "AGC", "<other/>").Insert(s_Interchange));
+            Assert.Equal(1, change.AddToDB(cs));
+            Assert.Equal(1, new ProjectChange(element, 4102, "Mod", "AGC", "<other/>").Insert(cs));
 
-            List<ProjectChange> stored = ProjectChange.GetElementProjectChanges(s_Interchange, element);
+            List<ProjectChange> stored = ProjectChange.GetElementProjectChanges(cs, element);
             Assert.Equal(2, stored.Count);
             ProjectChange ssm = stored.Single(p => p.ModuleType == ProjectChangeModuleTypes.SSM);
             Assert.Equal("<first/>", ssm.Content);
@@ -32,14 +35,14 @@ namespace ZentaRa.Tests
             Assert.IsType<byte[]>(ssm.UpdateTS);
 
             ssm.Content = "<second/>";
-            Assert.Equal(1, ssm.UpdateToDB(s_Interchange));
-            Assert.Equal(1, ((ProjectChange)ssm.Clone()).Update(s_Interchange));
-            Assert.Contains(ProjectChange.GetGIDProjectChanges(s_Interchange, 4101), p => p.ID == element && p.Content == "<second/>");
-            Assert.Contains(ProjectChange.GetModuleProjectChanges(s_Interchange, ProjectChangeModuleTypes.AGC), p => p.ID == element);
+            Assert.Equal(1, ssm.UpdateToDB(cs));
+            Assert.Equal(1, ((ProjectChange)ssm.Clone()).Update(cs));
+            Assert.Contains(ProjectChange.GetGIDProjectChanges(cs, 4101), p => p.ID == element && p.Content == "<second/>");
+            Assert.Contains(ProjectChange.GetModuleProjectChanges(cs, ProjectChangeModuleTypes.AGC), p => p.ID == element);
 
-            Assert.Equal(2, ssm.DeleteFromDB(s_Interchange));
-            Assert.Equal(0, ssm.Delete(s_Interchange));
-            ProjectChange none = Assert.Single(ProjectChange.GetElementProjectChanges(s_Interchange, element));
+            Assert.Equal(2, ssm.DeleteFromDB(cs));
+            Assert.Equal(0, ssm.Delete(cs));
+            ProjectChange none = Assert.Single(ProjectChange.GetElementProjectChanges(cs, element));
             Assert.Equal(element, none.ID);
             Assert.False(none.Valid);
             Assert.Null(none.UpdateTS);
@@ -53,6 +56,34 @@ namespace ZentaRa.Tests
             ProjectChange clone = (ProjectChange)Assert.Single(ProjectChange.GetElementProjectChanges(s_Interchange, element)).Clone();
             Assert.Equal(element, clone.ID);
             Assert.Null(clone.Content);
+            Assert.Equal(1, clone.AddToDB(s_Interchange));
+            Assert.Equal(1, clone.UpdateToDB(s_Interchange));
+            Assert.True(Assert.Single(ProjectChange.GetElementProjectChanges(s_Interchange, element)).Valid);
+        }
+
+        // Job 7: a failing statement or database is reported, not counted as no rows.
+        [Fact]
+        public void ProjectChangeFailuresThrow()
+        {
+            ProjectChange change = new ProjectChange(TestDb.Unique("PC"), 4103, "Mod", "SSM", "<first/>");
+            Assert.Equal(1, change.AddToDB(s_Interchange));
+            Assert.Throws<DataException>(() => change.AddToDB(s_Interchange));
+            Assert.Throws<DataException>(() => change.Insert(s_Interchange));
+            ConnectionStringSettings unreachable = TestDb.Settings("no such database!");
+            Assert.Throws<DataException>(() => change.Update(unreachable));
+            Assert.Throws<DataException>(() => change.Delete(unreachable));
+        }
+
+        // Job 7 and 8: lists of changes and states sort by element, GID and module.
+        [Fact]
+        public void ProjectChangesAndStatesSort()
+        {
+            List<ProjectChange> changes = new List<ProjectChange> { new ProjectChange("B", 1, "Mod", "SSM", ""), new ProjectChange("A", 2, "Mod", "SSM", ""), new ProjectChange("A", 1, "Mod", "SSM", "") };
+            changes.Sort();
+            Assert.Equal(new[] { "A1", "A2", "B1" }, changes.Select(p => p.ID + p.GID));
+            List<ProjectState> states = new List<ProjectState> { new ProjectState("A", 1, "Mod", "SSM", ""), new ProjectState("A", 1, "Mod", "AGC", "") };
+            states.Sort();
+            Assert.Equal(new[] { "AGC", "SSM" }, states.Select(p => p.Module));
         }
 
         // Job 7: module and action names that are not known.
@@ -90,20 +121,28 @@ namespace ZentaRa.Tests
 
             Assert.Equal(1, stored.DeleteFromDB(s_Interchange));
             Assert.Null(ProjectState.GetElementProjectState(s_Interchange, element, 4201, "ILS").UpdateTS);
+
+            // a GID above Int32.MaxValue, as the meter's
+            Assert.Equal(1, new ProjectState(element, 0x82220001, "Mod", "ITS", "<meter/>").AddToDB(s_Interchange));
+            ProjectState meter = ProjectState.GetElementProjectState(s_Interchange, element, 0x82220001, "ITS");
+            Assert.Equal(0x82220001, meter.GID);
+            Assert.Equal("<meter/>", meter.Content);
         }
 
         // Job 8: an update is refused once UpdateTS has moved on.
         [Fact]
         public void ProjectStateUpdateNeedsCurrentUpdateTS()
         {
+            // One pooled connection: each call must give its connection back.
+            ConnectionStringSettings cs = TestDb.OneConnection(s_Interchange);
             string element = TestDb.Unique("PS");
-            new ProjectState(element, 4202, "Mod", "AGC", "<state/>").AddToDB(s_Interchange);
-            ProjectState first = ProjectState.GetElementProjectState(s_Interchange, element, 4202, "AGC");
-            ProjectState second = ProjectState.GetElementProjectState(s_Interchange, element, 4202, "AGC");
+            new ProjectState(element, 4202, "Mod", "AGC", "<state/>").AddToDB(cs);
+            ProjectState first = ProjectState.GetElementProjectState(cs, element, 4202, "AGC");
+            ProjectState second = ProjectState.GetElementProjectState(cs, element, 4202, "AGC");
 
-            Assert.Equal(1, first.UpdateToDB(s_Interchange));
-            Assert.Equal(0, second.UpdateToDB(s_Interchange));
-            Assert.NotEqual(first.UpdateTS, ProjectState.GetElementProjectState(s_Interchange, element, 4202, "AGC").UpdateTS);
+            Assert.Equal(1, first.UpdateToDB(cs));
+            Assert.Equal(0, second.UpdateToDB(cs));
+            Assert.NotEqual(first.UpdateTS, ProjectState.GetElementProjectState(cs, element, 4202, "AGC").UpdateTS);
         }
 
         // Job 9
@@ -131,6 +170,18 @@ namespace ZentaRa.Tests
             Assert.Equal(MeterPMaxCalculationType.NetSchedulePower, MeterPMax.GetMeterPMax(s_Client, element).PMaxCalculationType);
         }
 
+        // Job 9: a meter whose stored content does not parse is saved with the defaults of a new one.
+        [Fact]
+        public void MeterPMaxWithBrokenContentSavesDefaults()
+        {
+            string element = TestDb.Unique("MTR");
+            new ProjectChange(element, 0x82220001, "Mod", "ITS", "<broken").AddToDB(s_Interchange);
+            MeterPMax meter = MeterPMax.GetMeterPMax(s_Client, element);
+            Assert.False(meter.IsValid());
+            meter.Update(s_Client);
+            Assert.True(MeterPMax.GetMeterPMax(s_Interchange, element).IsValid());
+        }
+
         // Job 10
         [Fact]
         public void GeneratorAndMeterDataRoundTripThroughXml()
@@ -145,6 +196,9 @@ namespace ZentaRa.Tests
             copy.Copy(generator);
             Assert.Equal(0, copy.CompareTo(generator));
             copy.LCostIncr29 = 2F;
+            Assert.True(copy.CompareTo(generator) > 0);
+            copy.LCostIncr29 = generator.LCostIncr29;
+            copy.FuelCost0 = 1F;
             Assert.True(copy.CompareTo(generator) > 0);
             Assert.Throws<ArgumentException>(() => generator.CompareTo("other"));
 

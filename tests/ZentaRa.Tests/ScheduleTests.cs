@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.Linq;
 using LordelinServerTracker;
@@ -65,6 +66,8 @@ namespace ZentaRa.Tests
             Assert.Equal(to, reversed.MMID1);
             Assert.Equal(ScheduleModel.Sell, reversed.Model);
             Assert.NotEqual(0, read.CompareTo(reversed));
+            reversed.Model = ScheduleModel.BuySell;
+            Assert.Equal(ScheduleModel.Buy, reversed.Model);
 
             Schedule readFuel = new Schedule(Schedule.GetSchedules(s_Client, from).dt.Rows.Find(fuelName), string.Empty);
             Assert.Equal(ScheduleContentType.Fuel, readFuel.ContentType);
@@ -80,7 +83,10 @@ namespace ZentaRa.Tests
             Assert.False(Schedule.IsUnchangedUpdateTS(pack, row));
             Assert.Equal("30", new Schedule(Schedule.GetSchedules(s_Client, from).dt.Rows.Find(meterName), from).MW);
 
-            Assert.Equal(1, read.DeleteFromDB(s_Client.GetConnectionStringSettings(DATABASE_ENTITIES.INTERCHANGE)));
+            // One pooled connection: each delete must give its connection back.
+            ConnectionStringSettings cs = TestDb.OneConnection(s_Client.GetConnectionStringSettings(DATABASE_ENTITIES.INTERCHANGE));
+            Assert.Equal(1, read.DeleteFromDB(cs));
+            Assert.Equal(1, readFuel.DeleteFromDB(cs));
             Assert.Null(Schedule.GetSchedules(s_Client, from).dt.Rows.Find(meterName));
         }
 

@@ -53,7 +53,10 @@ namespace ZentaRa.Tests
             Assert.Equal(3, adapter.GetData(3).MySection);
             Assert.Null(adapter.GetData(4));
             Assert.Equal(new[] { "<ScheduleSum>", "Now" }, Schedules(adapter.GetDataPerDevice("E1")));
+            Assert.Equal(new[] { "Now" }, Schedules(adapter.GetData(0)));
             Assert.Equal(new[] { "Earlier" }, Schedules(adapter.GetData("SELECT * FROM dbo.EASummary WHERE ElementID='E2'")));
+            adapter.Fill(table);
+            Assert.Equal(new[] { "Now" }, Schedules(table));
 
             SqlDependency dependency = null;
             EASummaryDataTable today = adapter.GetData(time, ref dependency);
@@ -67,6 +70,15 @@ namespace ZentaRa.Tests
         {
             EASummaryTableAdapter adapter = new EASummaryTableAdapter(new DateTime(2026, 12, 10, 9, 5, 0, DateTimeKind.Local), s_Snapshot);
             Assert.Null(adapter.GetData(1));
+        }
+
+        // Job 2: a database that can't be read gives no table, not an empty one.
+        [Fact]
+        public void UnreadableSummariesGiveNoTable()
+        {
+            EASummaryTableAdapter adapter = new EASummaryTableAdapter(new DateTime(2026, 12, 10, 9, 50, 0, DateTimeKind.Local), TestDb.Settings("no such database!"));
+            Assert.Null(adapter.GetData(0));
+            Assert.Null(adapter.GetDataPerDevice("E1"));
         }
 
         private static void AddHourlyRows(string database, DateTime day)
@@ -184,6 +196,10 @@ namespace ZentaRa.Tests
             Assert.Equal(1, adapter.Update(all));
             Assert.Equal(4, adapter.GetData().Count);
             Assert.Equal(2, adapter.GetData(7, start.AddMinutes(10)).Count);
+
+            // a tag id above the 16-bit range
+            Assert.Equal(1, adapter.Insert(40000, start, 4F, null, null, null));
+            Assert.Equal(4F, Assert.Single(adapter.GetData(40000, start).Rows.Cast<HistoryTagsRow>()).FlValue);
         }
     }
 }

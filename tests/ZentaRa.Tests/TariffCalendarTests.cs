@@ -22,9 +22,11 @@ namespace ZentaRa.Tests
         [Fact]
         public void TariffsAreInsertedReadUpdatedAndDeleted()
         {
+            // One pooled connection: each call must give its connection back.
+            ConnectionStringSettings cs = TestDb.OneConnection(s_Interchange);
             string id = TestDb.Unique("TR");
             Tariff tariff = new Tariff("<Tariff Rate=\"1\" />") { ID = id };
-            Assert.Equal(1, tariff.Insert(s_Interchange));
+            Assert.Equal(1, tariff.Insert(cs));
 
             Tariff stored = Tariff.GetTariff(s_Interchange, id);
             Assert.Equal("<Tariff Rate=\"1\" />", stored.Content);
@@ -34,7 +36,7 @@ namespace ZentaRa.Tests
             Assert.Contains(id, Names(Tariff.GetTariffData(s_Client.ServerNumber)));
 
             stored.Content = new string('x', 5000);
-            Assert.Equal(1, stored.Update(s_Interchange));
+            Assert.Equal(1, stored.Update(cs));
             Tariff updated = Tariff.GetTariff(s_Interchange, id);
             Assert.Equal(5000, updated.Content.Length);
             Assert.True(updated.CompareTimestamp(stored) > 0);
@@ -42,7 +44,12 @@ namespace ZentaRa.Tests
             Assert.Equal(-1, tariff.CompareTimestamp(updated));
             Assert.NotEqual(0, updated.CompareTo(tariff));
 
-            Assert.Equal(1, Tariff.Delete(s_Interchange, id));
+            // the plain UPDATE matches the stored version only
+            Assert.Equal(1, TestDb.Execute("ETInterchange", updated.GetUpdateSQL()));
+            Assert.Equal(0, TestDb.Execute("ETInterchange", updated.GetUpdateSQL()));
+            Assert.Equal(0, TestDb.Execute("ETInterchange", tariff.GetUpdateSQL()));
+
+            Assert.Equal(1, Tariff.Delete(cs, id));
             Assert.Null(Tariff.GetTariff(s_Interchange, id));
         }
 
@@ -107,6 +114,10 @@ namespace ZentaRa.Tests
             stale.Content = "<Calendar WeekOn=\"3\" />";
             Assert.Equal(0, stale.Update(cs));
             Assert.Equal("<Calendar WeekOn=\"2\" />", Calendar.GetCalendar(cs, id).Content);
+            // One pooled connection: each update must give its connection back.
+            ConnectionStringSettings one = TestDb.OneConnection(cs);
+            Assert.Equal(1, Calendar.GetCalendar(cs, id).Update(one));
+            Assert.Equal(1, Calendar.GetCalendar(cs, id).Update(one));
             Assert.Null(Calendar.GetCalendar(cs, id + "x"));
 
             calendar.OnCacheRefreshedEvent(this, OpConCacheTypeEnum.CacheTypeSchedule);
@@ -150,7 +161,7 @@ namespace ZentaRa.Tests
             Assert.Equal(new DateTime(2025, 4, 1), calendar.GetDayOfYearStart(new DateTime(2026, 2, 15)));
         }
 
-        // Job 14: a year that starts after the December end date.
+        // Job 14: a year that starts after the December end date, or after a February end date of the 29th.
         [Fact]
         public void YearStartingInDecember()
         {
@@ -159,6 +170,10 @@ namespace ZentaRa.Tests
             Assert.Equal(new DateTime(2025, 12, 21), calendar.GetDayOfYearStart(new DateTime(2026, 12, 10)));
             calendar = new ManagedCalendar(new Calendar("CAL", null, "<Calendar ID=\"CAL\" YearIn=\"0\" />"));
             Assert.Equal(new DateTime(2026, 1, 1), calendar.GetDayOfYearStart(new DateTime(2026, 7, 1)));
+            // a year that starts after a February end date of the 29th, outside leap years too
+            calendar = new ManagedCalendar(new Calendar("CAL", null, "<Calendar ID=\"CAL\" YearIn=\"2\" FebEndDate=\"29\" />"));
+            Assert.Equal(new DateTime(2026, 3, 1), calendar.GetDayOfYearStart(new DateTime(2026, 5, 1)));
+            Assert.Equal(new DateTime(2028, 3, 1), calendar.GetDayOfYearStart(new DateTime(2028, 5, 1)));
         }
 
         // Job 14: empty, "OVERWRITE" and broken content keep the defaults.
@@ -186,6 +201,9 @@ namespace ZentaRa.Tests
 
             HolidayEntry annual = new HolidayEntry { m_HolidayType = 1, m_Month = 2, m_Day = 2 };
             Assert.Equal(new DateTime(today.Year, 2, 2), annual.GetDateTime());
+            // February 29 falls on the month's last day outside leap years
+            HolidayEntry leapDay = new HolidayEntry { m_HolidayType = 1, m_Month = 2, m_Day = 29 };
+            Assert.Equal(new DateTime(today.Year, 2, DateTime.DaysInMonth(today.Year, 2)), leapDay.GetDateTime());
 
             DateTime yesterday = today.AddDays(-1), tomorrow = today.AddDays(1);
             Assert.True(new HolidayEntry { m_Year = yesterday.Year, m_Month = yesterday.Month, m_Day = yesterday.Day }.HasPassed());

@@ -43,6 +43,14 @@ namespace ZentaRa.Tests
             return new InterchangeClient().GetConnectionStringSettings(catalog);
         }
 
+        /// <summary>
+        /// The settings with a pool of one connection: after a call that keeps its connection, the next call waits and fails.
+        /// </summary>
+        public static ConnectionStringSettings OneConnection(ConnectionStringSettings cs)
+        {
+            return new ConnectionStringSettings(cs.Name, cs.ConnectionString + ";Max Pool Size=1", cs.ProviderName);
+        }
+
         public static int Execute(string catalog, string sql)
         {
             using (SqlConnection connection = new SqlConnection(Settings(catalog).ConnectionString))

@@ -277,7 +277,7 @@ namespace ZentaRa
                     int nEqual = FullXml.IndexOf("=\"", nNameSpace);
                     if (-1 < nEqual)
                     {
-                        nStart = FullXml.IndexOf("\" ", nEqual + 1) + 1;
+                        nStart = FullXml.IndexOf("\"", nEqual + 2) + 1;
                     }
                     nNameSpace = FullXml.IndexOf("xmlns:", nStart);
                 }

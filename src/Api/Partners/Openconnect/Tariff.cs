@@ -60,9 +60,9 @@ namespace ZentaRa
             Sql.Append("UPDATE [ETInterchange]");
             Sql.Append(".[dbo].[ITRates] SET [Content]='");
             Sql.Append(EscapeSql(m_Content));
-            Sql.Append("' WHERE [UpdateTS]='");
-            Sql.Append(m_UpdateTS.ToString());
-            Sql.Append("' AND [ElementID]='");
+            Sql.Append("' WHERE [UpdateTS]=");
+            Sql.Append(m_UpdateTS is byte[] ? "0x" + BitConverter.ToString((byte[])m_UpdateTS).Replace("-", "") : "NULL");
+            Sql.Append(" AND [ElementID]='");
             Sql.Append(EscapeSql(m_TariffID));
             Sql.Append("'");
             return Sql.ToString();
@@ -105,8 +105,8 @@ namespace ZentaRa
             string query = "UPDATE [ETInterchange].[dbo].[ITRates] SET [Content]=@Content WHERE [ElementID]='" + EscapeSql(m_TariffID) + "'";
             DbProviderFactory factory = DbProviderFactories.GetFactory(cs.ProviderName);
             DbCommand command = factory.CreateCommand();
-            SqlParameter parameter = new SqlParameter("@Content", SqlDbType.NVarChar, this.Content.Length);
-            parameter.Value = m_Content;
+            SqlParameter parameter = new SqlParameter("@Content", SqlDbType.NVarChar, (null == this.Content) ? 0 : this.Content.Length);
+            parameter.Value = (null == m_Content) ? (object)DBNull.Value : m_Content;
             command.Parameters.Add(parameter);
 
             command.CommandText = query;
@@ -125,8 +125,8 @@ namespace ZentaRa
             {
                 try
                 {
-                    DbCommand command = GetUpdateSQLCommand(cs);
-                    DbConnection connection = DbProviderFactories.GetFactory(cs.ProviderName).CreateConnection();
+                    using DbCommand command = GetUpdateSQLCommand(cs);
+                    using DbConnection connection = DbProviderFactories.GetFactory(cs.ProviderName).CreateConnection();
                     connection.ConnectionString = cs.ConnectionString;
                     command.Connection = connection;
                     connection.Open();
@@ -137,6 +137,7 @@ namespace ZentaRa
                     #region Debugging
                     string debugMessage = "There's an error when updating Tariff record to SQL server. Please check the <connectionStrings> section in your ETAP.exe.config file, and make sure the SQL server is in service.\n\nError message: " + x.Message;
                     #endregion
+                    throw new DataException(debugMessage, x);
                 }
             }
             return countUpdated;
@@ -158,8 +159,8 @@ namespace ZentaRa
             string query = Sql.ToString();
             DbCommand command = factory.CreateCommand();
             command.CommandText = query;
-            SqlParameter parameter = new SqlParameter("@Content", SqlDbType.NVarChar, this.Content.Length);
-            parameter.Value = m_Content;
+            SqlParameter parameter = new SqlParameter("@Content", SqlDbType.NVarChar, (null == this.Content) ? 0 : this.Content.Length);
+            parameter.Value = (null == m_Content) ? (object)DBNull.Value : m_Content;
             command.Parameters.Add(parameter);
 
             return command;
@@ -175,8 +176,8 @@ namespace ZentaRa
             {
                 try
                 {
-                    DbCommand command = GetInsertSQLCommand(cs);
-                    DbConnection connection = DbProviderFactories.GetFactory(
+                    using DbCommand command = GetInsertSQLCommand(cs);
+                    using DbConnection connection = DbProviderFactories.GetFactory(
                         cs.ProviderName).CreateConnection();
                     connection.ConnectionString = cs.ConnectionString;
                     command.Connection = connection;
@@ -188,6 +189,7 @@ namespace ZentaRa
                     #region Debugging
                     string debugMessage = "There's an error when updating Tariff record to SQL server. Please check the <connectionStrings> section in your ETAP.exe.config file, and make sure the SQL server is in service.\n\nError message: " + x.Message;
                     #endregion
+                    throw new DataException(debugMessage, x);
                 }
             }
             return countUpdated;
@@ -217,8 +219,8 @@ namespace ZentaRa
             {
                 try
                 {
-                    DbCommand command = GetDeleteSQLCommand(cs, tariffId);
-                    DbConnection connection = DbProviderFactories.GetFactory(cs.ProviderName).CreateConnection();
+                    using DbCommand command = GetDeleteSQLCommand(cs, tariffId);
+                    using DbConnection connection = DbProviderFactories.GetFactory(cs.ProviderName).CreateConnection();
                     connection.ConnectionString = cs.ConnectionString;
                     command.Connection = connection;
                     connection.Open();
@@ -229,6 +231,7 @@ namespace ZentaRa
                     #region Debugging
                     string debugMessage = "There's an error when updating Tariff record to SQL server. Please check the <connectionStrings> section in your ETAP.exe.config file, and make sure the SQL server is in service.\n\nError message: " + x.Message;
                     #endregion
+                    throw new DataException(debugMessage, x);
                 }
             }
             return countUpdated;
@@ -279,10 +282,10 @@ namespace ZentaRa
 
             if (First != null)
             {
-                int RetVal = First.m_TariffID.CompareTo(m_TariffID);
+                int RetVal = String.Compare(m_TariffID, First.m_TariffID);
                 if (RetVal != 0) return RetVal;
 
-                RetVal = First.m_Content.CompareTo(m_Content);
+                RetVal = String.Compare(m_Content, First.m_Content);
 
                 return RetVal;
             }

@@ -114,9 +114,8 @@ namespace ZentaRa
             StringBuilder strCmd = new StringBuilder();
             strCmd.Append("UPDATE [ETInterchange].[dbo].[ITCalendar] SET [Content]='");
             strCmd.Append(m_Content == null ? null : m_Content.Replace("'", "''"));
-            strCmd.Append("' WHERE [UpdateTS]='");
-            strCmd.Append(m_UpdateTS.ToString().Replace("'", "''"));
-            strCmd.Append("'");
+            strCmd.Append("' WHERE [UpdateTS]=");
+            strCmd.Append(m_UpdateTS is byte[] ? "0x" + BitConverter.ToString((byte[])m_UpdateTS).Replace("-", "") : "NULL");
 
             return strCmd.ToString();
         }
@@ -227,9 +226,9 @@ namespace ZentaRa
             {
                 try
                 {
-                    DbCommand updateCmd = GetUpdateSQLCommand(cs);
+                    using DbCommand updateCmd = GetUpdateSQLCommand(cs);
 
-                    DbConnection conn = DbProviderFactories.GetFactory(cs.ProviderName).CreateConnection();
+                    using DbConnection conn = DbProviderFactories.GetFactory(cs.ProviderName).CreateConnection();
                     conn.ConnectionString = cs.ConnectionString;
                     updateCmd.Connection = conn;
                     conn.Open();
@@ -239,6 +238,7 @@ namespace ZentaRa
                 {
                     string strMsg = "There's an error when updating Calendar record to SQL server. Please check the <connectionStrings> section in your ETAP.exe.config file, and make sure the SQL server is in service.\n\nError message: " + _ex.Message;
                     System.Diagnostics.Debug.Assert(false, strMsg);
+                    throw new DataException(strMsg, _ex);
                 }
             }
 

@@ -94,7 +94,7 @@ namespace ZentaRa
         private DateTime AnnualByDateHoliday()
         {
             int year = DateTime.Today.Year;
-            DateTime dt = new DateTime(year, m_Month, m_Day);
+            DateTime dt = new DateTime(year, m_Month, Math.Min(m_Day, DateTime.DaysInMonth(year, m_Month)));
             return dt;
         }
         private DateTime NthDayOfMonthHoliday()

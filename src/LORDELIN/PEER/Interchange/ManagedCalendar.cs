@@ -540,7 +540,7 @@ namespace ZentaRa
                     end = bg.AddYears(1);
                     break;
                 case 2:  // February
-                    bg  = new DateTime(dt.Year, m_YearIn, m_FebEndDate, 0,0,0, DateTimeKind.Local);
+                    bg  = new DateTime(dt.Year, m_YearIn, Math.Min(m_FebEndDate, DateTime.DaysInMonth(dt.Year, m_YearIn)), 0,0,0, DateTimeKind.Local);
                     bg  = bg.AddDays(1);
                     end = bg.AddYears(1);
                     break;
@@ -712,7 +712,7 @@ namespace ZentaRa
                 XmlNode xn = col[key];
                 if (xn != null && xn.Value != null)
                 {
-                    float val = float.Parse(xn.Value);
+                    float val = float.Parse(xn.Value, System.Globalization.CultureInfo.InvariantCulture);
                     var = val;
                 }
             }

@@ -112,14 +112,18 @@ namespace ZentaRa {
                 _DataTable.MySection = Convert.ToInt16(sec);
                 Adapter.Fill(_DataTable);
             }
-            catch (Exception) { }
+            catch (Exception exp)
+            {
+                Trace.WriteLine(exp.Message);
+                _DataTable = null;
+            }
 
             return _DataTable;
         }
 
 		public virtual EASummaryDataTable GetDataPerDevice(string device)
         {
-            SqlCommand _sqlSummaryCommand = CommandCollection[0];
+            SqlCommand _sqlSummaryCommand = CommandCollection[0].Clone();
 
             string sqlCommand = "SELECT ElementID, ScheduleName, Period, MeterName, MType, AtTime, Season, TOU, Area, Zone, Region, Quality, C0Plus, C0Minus, C1Plus, C1Minus, ImpMWhTotal, ExpMWhTotal, ImpMaxMWh, ExpMaxMWh, ImpOnMWh, ExpOnMWh, ImpMidMWh, ExpMidMWh, ImpOffMWh, ExpOffMWh, ImpNoTOU, ExpNoTOU, MaxMWD, OnMWD, OffMWD, MWDNoTOU, ImpMaxMWh_ACCUM, ExpMaxMWh_ACCUM, ImpOnMWh_ACCUM, ExpOnMWh_ACCUM, ImpMidMWh_ACCUM, ExpMidMWh_ACCUM, ImpOffMWh_ACCUM, ExpOffMWh_ACCUM, MaxMWD_DMD, OnMWD_DMD, OffMWD_DMD, MVarD, IncrementalCost, MaxDemandCost, OnDemandCost, OffDemandCost, DailyBaseCost, ImpWheelingCost, ExpWheelingCost, MvarDCost, ImpPFCost, ExpPFCost, FuelCost, TariffCost, ImpMWhCost, ExpMWhCost, ImpUD1Cost, ExpUD1Cost, UD2Cost, UD3Cost, HourlyAdderCost, ScheduleType, ScheduleModel, UD_VA1, UD_VA2, UD_VA3, UD_VA4, UD_VA5 FROM dbo.EASummary WHERE Period=";
 
@@ -138,7 +142,11 @@ namespace ZentaRa {
                 _DataTable.MySection = 0;
                 Adapter.Fill(_DataTable);
             }
-            catch (Exception) { }
+            catch (Exception exp)
+            {
+                Trace.WriteLine(exp.Message);
+                _DataTable = null;
+            }
 
             return _DataTable;
         }
@@ -189,8 +197,7 @@ namespace ZentaRa {
 
         public virtual EASummaryDataTable GetData(string queryString)
         {
-            _commandCollection[0].CommandText = queryString;
-            Adapter.SelectCommand = _commandCollection[0];
+            Adapter.SelectCommand = new SqlCommand(queryString, Connection);
             EASummaryDataTable _DataTable = new EASummaryDataTable();
             _DataTable.MyTime = _datetime;
             Adapter.Fill(_DataTable);
