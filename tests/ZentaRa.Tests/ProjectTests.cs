@@ -14,7 +14,6 @@ namespace ZentaRa.Tests
         private static readonly InterchangeClient s_Client = new InterchangeClient();
         private static readonly ConnectionStringSettings s_Interchange = s_Client.GetConnectionStringSettings(DATABASE_ENTITIES.ISOMODEL);
 
-        // Job 7
         [Fact]
         public void ProjectChangesAreAddedUpdatedListedAndDeleted()
         {
@@ -48,7 +47,7 @@ namespace ZentaRa.Tests
             Assert.Null(none.UpdateTS);
         }
 
-        // Job 7: the default entry of an element with no changes can be cloned.
+        // The default entry of an element with no changes can be cloned.
         [Fact]
         public void DefaultProjectChangeClones()
         {
@@ -61,7 +60,7 @@ namespace ZentaRa.Tests
             Assert.True(Assert.Single(ProjectChange.GetElementProjectChanges(s_Interchange, element)).Valid);
         }
 
-        // Job 7: a failing statement or database is reported, not counted as no rows.
+        // A failing statement or database is reported, not counted as no rows.
         [Fact]
         public void ProjectChangeFailuresThrow()
         {
@@ -74,7 +73,7 @@ namespace ZentaRa.Tests
             Assert.Throws<DataException>(() => change.Delete(unreachable));
         }
 
-        // Job 7 and 8: lists of changes and states sort by element, GID and module.
+        // Lists of changes and states sort by element, GID and module.
         [Fact]
         public void ProjectChangesAndStatesSort()
         {
@@ -86,7 +85,7 @@ namespace ZentaRa.Tests
             Assert.Equal(new[] { "AGC", "SSM" }, states.Select(p => p.Module));
         }
 
-        // Job 7: module and action names that are not known.
+        // Module and action names that are not known.
         [Fact]
         public void UnknownModuleAndDeletedAction()
         {
@@ -96,7 +95,6 @@ namespace ZentaRa.Tests
             Assert.Equal(ProjectChangeModuleTypes.PRI, new ProjectState("E", 1, "Mod", "PRI", "").ModuleType);
         }
 
-        // Job 8
         [Fact]
         public void ProjectStateDefaultsThenStoresAndDeletes()
         {
@@ -129,7 +127,7 @@ namespace ZentaRa.Tests
             Assert.Equal("<meter/>", meter.Content);
         }
 
-        // Job 8: an update is refused once UpdateTS has moved on.
+        // An update is refused once UpdateTS has moved on.
         [Fact]
         public void ProjectStateUpdateNeedsCurrentUpdateTS()
         {
@@ -145,7 +143,6 @@ namespace ZentaRa.Tests
             Assert.NotEqual(first.UpdateTS, ProjectState.GetElementProjectState(cs, element, 4202, "AGC").UpdateTS);
         }
 
-        // Job 9
         [Fact]
         public void MeterPMaxIsInsertedThenUpdated()
         {
@@ -170,7 +167,7 @@ namespace ZentaRa.Tests
             Assert.Equal(MeterPMaxCalculationType.NetSchedulePower, MeterPMax.GetMeterPMax(s_Client, element).PMaxCalculationType);
         }
 
-        // Job 9: a meter whose stored content does not parse is saved with the defaults of a new one.
+        // A meter whose stored content does not parse is saved with the defaults of a new one.
         [Fact]
         public void MeterPMaxWithBrokenContentSavesDefaults()
         {
@@ -182,7 +179,6 @@ namespace ZentaRa.Tests
             Assert.True(MeterPMax.GetMeterPMax(s_Interchange, element).IsValid());
         }
 
-        // Job 10
         [Fact]
         public void GeneratorAndMeterDataRoundTripThroughXml()
         {
@@ -210,7 +206,7 @@ namespace ZentaRa.Tests
             Assert.True(meterRead.CompareTo(meter) < 0);
         }
 
-        // Job 10: content that is not the XML of the class leaves nothing.
+        // Content that is not the XML of the class leaves nothing.
         [Fact]
         public void BrokenContentGivesNoData()
         {

@@ -30,7 +30,6 @@ namespace ZentaRa.Tests
             pack.dt.Rows.Add(row);
         }
 
-        // Job 16
         [Fact]
         public void SchedulesAreStoredReadFromBothSidesEditedAndDeleted()
         {
@@ -90,7 +89,7 @@ namespace ZentaRa.Tests
             Assert.Null(Schedule.GetSchedules(s_Client, from).dt.Rows.Find(meterName));
         }
 
-        // Job 16: a schedule saved from its second element keeps the stored Buy/Sell.
+        // A schedule saved from its second element keeps the stored Buy/Sell.
         [Fact]
         public void ScheduleSavedFromItsSecondElementKeepsItsModel()
         {
@@ -113,7 +112,7 @@ namespace ZentaRa.Tests
             Assert.Equal(ScheduleModel.Buy, read.Model);
         }
 
-        // Job 16: the cache holds each schedule under both of its elements, reversed for the second.
+        // The cache holds each schedule under both of its elements, reversed for the second.
         [Fact]
         public void CacheFormListsScheduleUnderBothElements()
         {
@@ -131,7 +130,7 @@ namespace ZentaRa.Tests
             Assert.Equal("Left", right.MMID2);
         }
 
-        // Job 16: the status follows the active state and the dates.
+        // The status follows the active state and the dates.
         [Fact]
         public void StatusFollowsInactiveStateAndDates()
         {
@@ -157,7 +156,6 @@ namespace ZentaRa.Tests
             Assert.True(schedule.Locked);
         }
 
-        // Job 16
         [Fact]
         public void NextTimeTickIsTheNextQuarterHour()
         {
@@ -168,7 +166,6 @@ namespace ZentaRa.Tests
             Assert.True(tick > before && tick <= before.AddMinutes(15));
         }
 
-        // Job 17
         [Fact]
         public void FilterMatchesStatusAndDateRange()
         {
@@ -197,7 +194,6 @@ namespace ZentaRa.Tests
             Assert.False(new ScheduleFilter(StatusFilterType.New, DateFilterType.All, now, now).Match(null));
         }
 
-        // Job 21
         [Fact]
         public void SafeGetConvertsAndDefaults()
         {

@@ -46,7 +46,7 @@ namespace ZentaRa.Tests
             }
         }
 
-        // Job 20: single-server mode uses server 1 and its connection settings.
+        // Single-server mode uses server 1 and its connection settings.
         [Fact]
         public void SingleServerModeUsesServerOne()
         {
@@ -71,7 +71,7 @@ namespace ZentaRa.Tests
             Assert.Equal(catalog, new System.Data.SqlClient.SqlConnectionStringBuilder(cs.ConnectionString).InitialCatalog);
         }
 
-        // Job 20: the server's refusal comes back as the message.
+        // The server's refusal comes back as the message.
         [Fact]
         public void CheckConnectionGivesTheMessageOnFailure()
         {
@@ -80,7 +80,7 @@ namespace ZentaRa.Tests
             Assert.Contains("Cannot open database", message);
         }
 
-        // Job 20: a server with no connection string, and SQL that fails, give null and a message.
+        // A server with no connection string, and SQL that fails, give null and a message.
         [Fact]
         public void MissingSettingsAndFailingQueriesGiveNull()
         {
@@ -132,7 +132,7 @@ namespace ZentaRa.Tests
             return (MultiServerClient)domain.CreateInstanceAndUnwrap(typeof(MultiServerClient).Assembly.FullName, typeof(MultiServerClient).FullName);
         }
 
-        // Job 20: multi-server mode follows the lowest-numbered PM server that answers.
+        // Multi-server mode follows the lowest-numbered PM server that answers.
         [Fact]
         public void MultiServerModeFollowsTheActivePMServer()
         {
@@ -166,7 +166,7 @@ namespace ZentaRa.Tests
             }
         }
 
-        // Job 20: a client made while no PM server answers starts on server 1 and follows the first to come up.
+        // A client made while no PM server answers starts on server 1 and follows the first to come up.
         [Fact]
         public void MultiServerClientMadeWithNoServerUpFollowsTheFirstToAnswer()
         {

@@ -18,7 +18,6 @@ namespace ZentaRa.Tests
                 component, varName, mType, area));
         }
 
-        // Job 6
         [Fact]
         public void TypedTagsTableKeysRowsByTagId()
         {
@@ -41,7 +40,6 @@ namespace ZentaRa.Tests
             Assert.Equal(1, tags.Count);
         }
 
-        // Job 18
         [Fact]
         public void AreasComeFromTagsWithTheirDescriptions()
         {
@@ -63,7 +61,7 @@ namespace ZentaRa.Tests
             Assert.Equal(string.Empty, named.MeterID);
         }
 
-        // Job 18: names that are not a letter and a number are numbered in order of appearance.
+        // Names that are not a letter and a number are numbered in order of appearance.
         [Fact]
         public void AreaNamesWithoutNumberKeepTheirFirstNumber()
         {
@@ -77,7 +75,6 @@ namespace ZentaRa.Tests
             Assert.Equal(7, new AreaEntryDescriptor(" B07 ", "", "", "G ").AreaNumber);
         }
 
-        // Job 19
         [Fact]
         public void FuelCostAndMwTagListsComeFromTags()
         {

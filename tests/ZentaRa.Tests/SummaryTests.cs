@@ -17,7 +17,6 @@ namespace ZentaRa.Tests
             return table.Rows.Cast<DataRow>().Select(r => (string)r["ScheduleName"]).OrderBy(s => s).ToArray();
         }
 
-        // Job 1
         [Fact]
         public void PeriodIsHourTimesTenPlusQuarter()
         {
@@ -31,7 +30,6 @@ namespace ZentaRa.Tests
             Assert.Equal(3, adapter.Section);
         }
 
-        // Job 2
         [Fact]
         public void FifteenMinuteSummariesAreWrittenAndReadByPeriod()
         {
@@ -64,7 +62,7 @@ namespace ZentaRa.Tests
             Assert.Equal(4, today.MySection);
         }
 
-        // Job 2: the first quarter of an hour has no earlier periods to read.
+        // The first quarter of an hour has no earlier periods to read.
         [Fact]
         public void FirstQuarterHasNoPreviousPeriods()
         {
@@ -72,7 +70,7 @@ namespace ZentaRa.Tests
             Assert.Null(adapter.GetData(1));
         }
 
-        // Job 2: a database that can't be read gives no table, not an empty one.
+        // A database that can't be read gives no table, not an empty one.
         [Fact]
         public void UnreadableSummariesGiveNoTable()
         {
@@ -95,7 +93,6 @@ namespace ZentaRa.Tests
             Assert.Equal(6, adapter.Update(table));
         }
 
-        // Job 3
         [Fact]
         public void HourlySummariesAreReadByKind()
         {
@@ -120,7 +117,7 @@ namespace ZentaRa.Tests
             Assert.Equal(day.AddHours(11), sums.Rows[0]["AtTime"]);
         }
 
-        // Job 3: the direction of the hourly sums and the rows closest to the end time.
+        // The direction of the hourly sums and the rows closest to the end time.
         [Fact]
         public void HourlySummariesFollowLastMonthAndClosest()
         {
@@ -136,7 +133,6 @@ namespace ZentaRa.Tests
             Assert.Equal(day.AddHours(11), closest.Rows[0]["AtTime"]);
         }
 
-        // Job 4
         [Fact]
         public void YearlySummariesAreReadByKind()
         {
@@ -169,7 +165,6 @@ namespace ZentaRa.Tests
             Assert.Equal(new DateTime(2026, 4, 1), Assert.Single(closest.Rows.Cast<DataRow>())["AtTime"]);
         }
 
-        // Job 5
         [Fact]
         public void TagHistoryIsReadInFifteenMinuteWindows()
         {

@@ -18,7 +18,6 @@ namespace ZentaRa.Tests
             return table.Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim()).ToArray();
         }
 
-        // Job 11
         [Fact]
         public void TariffsAreInsertedReadUpdatedAndDeleted()
         {
@@ -53,7 +52,6 @@ namespace ZentaRa.Tests
             Assert.Null(Tariff.GetTariff(s_Interchange, id));
         }
 
-        // Job 12
         [Fact]
         public void SeasonTariffRatesAndTimeOfUse()
         {
@@ -94,7 +92,6 @@ namespace ZentaRa.Tests
             tariff.TOUType[index] = type;
         }
 
-        // Job 13
         [Fact]
         public void CalendarsAreReadAndUpdatedWhileCurrent()
         {
@@ -126,7 +123,6 @@ namespace ZentaRa.Tests
             Assert.False(calendar.Valid);
         }
 
-        // Job 14
         [Fact]
         public void ManagedCalendarReadsSeasonsHolidaysAndRanges()
         {
@@ -161,7 +157,7 @@ namespace ZentaRa.Tests
             Assert.Equal(new DateTime(2025, 4, 1), calendar.GetDayOfYearStart(new DateTime(2026, 2, 15)));
         }
 
-        // Job 14: a year that starts after the December end date, or after a February end date of the 29th.
+        // A year that starts after the December end date, or after a February end date of the 29th.
         [Fact]
         public void YearStartingInDecember()
         {
@@ -176,7 +172,7 @@ namespace ZentaRa.Tests
             Assert.Equal(new DateTime(2028, 3, 1), calendar.GetDayOfYearStart(new DateTime(2028, 5, 1)));
         }
 
-        // Job 14: empty, "OVERWRITE" and broken content keep the defaults.
+        // Empty, "OVERWRITE" and broken content keep the defaults.
         [Theory]
         [InlineData("")]
         [InlineData("overwrite")]
@@ -190,7 +186,6 @@ namespace ZentaRa.Tests
             Assert.Empty(calendar.GetHolidays());
         }
 
-        // Job 15
         [Fact]
         public void HolidaysFallOnTheirDays()
         {
@@ -211,7 +206,7 @@ namespace ZentaRa.Tests
             Assert.False(new HolidayEntry { m_Year = tomorrow.Year, m_Month = tomorrow.Month, m_Day = tomorrow.Day }.IsActiveToday());
         }
 
-        // Job 15: the Nth weekday of a month, for weekdays before and after the weekday of the 1st.
+        // The Nth weekday of a month, for weekdays before and after the weekday of the 1st.
         [Fact]
         public void NthWeekdayOfMonth()
         {
