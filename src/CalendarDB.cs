@@ -201,7 +201,7 @@ namespace ZentaRa
         /// <returns>A calendar if found, null otherwise</returns>
         static public Calendar GetCalendar(ConnectionStringSettings cs, string CalendarId)
         {
-            Calendar string_to_return = null;
+            Calendar calendar = null;
             if(cs != null)
             {
                 string safeId = CalendarId == null ? null : CalendarId.Replace("'", "''");
@@ -209,10 +209,10 @@ namespace ZentaRa
                 DataTable dt = DataConsistencyAccess.GetDataTable(cs, strCmd);
                 if(dt !=null && 0<dt.Rows.Count)
                 {
-                    string_to_return = new Calendar(dt.Rows[0]);
+                    calendar = new Calendar(dt.Rows[0]);
                 }
             }
-            return string_to_return;
+            return calendar;
         }
         
         /// <summary>

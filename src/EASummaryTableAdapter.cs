@@ -20,25 +20,25 @@ namespace ZentaRa
 
 		public static short GetHourSection(DateTime dt)
 		{
-			short Signal = 0;
+			short Section = 0;
 			// find 15 minute section of hour
 			if (dt.Minute >= 00 && dt.Minute < 15)
 			{
-				Signal = 1;
+				Section = 1;
 			}
 			else if (dt.Minute >= 15 && dt.Minute < 30)
 			{
-				Signal = 2;
+				Section = 2;
 			}
 			else if (dt.Minute >= 30 && dt.Minute < 45)
 			{
-				Signal = 3;
+				Section = 3;
 			}
 			else 
 			{
-				Signal = 4;
+				Section = 4;
 			}
-			return Signal;
+			return Section;
 		}
 
         public static short GetDateTimePeriod(DateTime dt)

@@ -143,26 +143,26 @@ namespace ZentaRa {
             sbCmd.Append("sum(FuelCost) as FuelCost, sum(ImpUD1Cost) as ImpUD1Cost, sum(UD2Cost) as UD2Cost, sum(UD3Cost) as UD3Cost, sum(HourlyAdderCost) as HourlyAdderCost, ");
             sbCmd.AppendFormat("sum(ExpUD1Cost) as ExpUD1Cost FROM {0} ", _TableName);
 
-            string mMaxFlexible = sbCmd.ToString();
+            string sAggregateSelect = sbCmd.ToString();
 
             nCmds = 4;
             cTmp = string.Format(WhereScheduleAndGroup,
-                                  mMaxFlexible, _DailySummaryId, dateRange);
+                                  sAggregateSelect, _DailySummaryId, dateRange);
             _commandCollection[nCmds] = NewCommand(cTmp);
 
             nCmds = 5;
             cTmp = string.Format(WhereScheduleAndGroup,
-                                  mMaxFlexible, _WeeklySummaryId, dateRange);
+                                  sAggregateSelect, _WeeklySummaryId, dateRange);
             _commandCollection[nCmds] = NewCommand(cTmp);
 
             nCmds = 6;
             cTmp = string.Format(WhereScheduleAndGroup,
-                         mMaxFlexible, _MonthlySummaryId, dateRange);
+                         sAggregateSelect, _MonthlySummaryId, dateRange);
             _commandCollection[nCmds] = NewCommand(cTmp);
 
             nCmds = 7;
             cTmp = string.Format(WhereScheduleAndGroup,
-                         mMaxFlexible, _YearlySummaryId, dateRange);
+                         sAggregateSelect, _YearlySummaryId, dateRange);
             _commandCollection[nCmds] = NewCommand(cTmp);
             #endregion
 

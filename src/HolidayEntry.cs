@@ -105,9 +105,9 @@ namespace ZentaRa
             DateTime today = DateTime.Today;
             DateTime day1  = new DateTime(today.Year, m_Month, 1);
 
-            int dayDay = (int)day1.DayOfWeek;
-            int num = (((int)Nth-1)*7) - dayDay + day + 1;
-            if(dayDay > day)
+            int firstWeekday = (int)day1.DayOfWeek;
+            int num = (((int)Nth-1)*7) - firstWeekday + day + 1;
+            if(firstWeekday > day)
             {
                 num += 7;
             }

@@ -68,8 +68,8 @@ namespace ZentaRa
             try
             {
                 System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(MeterScheduleContent));
-                System.IO.StringReader stringWriter = new System.IO.StringReader(XML);
-                MeterScheduleContent sched = serializer.Deserialize(stringWriter) as MeterScheduleContent;
+                System.IO.StringReader stringReader = new System.IO.StringReader(XML);
+                MeterScheduleContent sched = serializer.Deserialize(stringReader) as MeterScheduleContent;
                 Content.Copy(sched);
             }
             catch {}

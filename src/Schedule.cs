@@ -598,10 +598,10 @@ namespace ZentaRa
                 try
                 {
 					using DbCommand dc = c;
-					using DbConnection oleConnection = DbProviderFactories.GetFactory(cs.ProviderName).CreateConnection();
-                    oleConnection.ConnectionString = cs.ConnectionString;
-                    dc.Connection = oleConnection;
-                    oleConnection.Open();
+					using DbConnection connection = DbProviderFactories.GetFactory(cs.ProviderName).CreateConnection();
+                    connection.ConnectionString = cs.ConnectionString;
+                    dc.Connection = connection;
+                    connection.Open();
                     result = dc.ExecuteNonQuery();
                 }
                 catch (Exception e)

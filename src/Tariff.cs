@@ -278,14 +278,14 @@ namespace ZentaRa
             if (false == (obj is Tariff))
                 throw new ArgumentException("CompareTo() argument is not a Tariff", "obj");
 
-            Tariff First = obj as Tariff;
+            Tariff Other = obj as Tariff;
 
-            if (First != null)
+            if (Other != null)
             {
-                int RetVal = String.Compare(m_TariffID, First.m_TariffID);
+                int RetVal = String.Compare(m_TariffID, Other.m_TariffID);
                 if (RetVal != 0) return RetVal;
 
-                RetVal = String.Compare(m_Content, First.m_Content);
+                RetVal = String.Compare(m_Content, Other.m_Content);
 
                 return RetVal;
             }
