@@ -6,7 +6,7 @@ namespace ZentaRa
 {
     public class MeterPMax : ProjectChange
     {
-        private static readonly uint s_WattMeterGid = 0x82220001;
+        internal static readonly uint s_WattMeterGid = 0x82220001;
         private static readonly string s_ITS = "ITS";
         private MeterPMaxData MeterData;
 

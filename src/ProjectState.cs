@@ -271,7 +271,7 @@ namespace ZentaRa
         }
         protected static String GetSelectMeterSQL(String ElementId, ProjectChangeModuleTypes modType)
         {
-            return GetSelectProjectStateSQL(ElementId, 2183266305u, modType.ToString());
+            return GetSelectProjectStateSQL(ElementId, MeterPMax.s_WattMeterGid, modType.ToString());
         }
 
         static String GetSelectModuleSQL(ProjectChangeModuleTypes modType)

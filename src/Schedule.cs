@@ -259,8 +259,6 @@ namespace ZentaRa
     /// </summary>
     public class Schedule : ScheduleContent, IComparable
     {
-        static Int64 s_TicksPerSecond = 10000000; // ticks are 100 NanoSeconds
-
         /// <summary>
         /// ***DO NOT USE!  Replace with an accurate version to match the named attributes***
         /// </summary>
@@ -457,7 +455,7 @@ namespace ZentaRa
         {
             DateTime duDateTime = DateTime.Now;
 
-            duDateTime = duDateTime.AddTicks(-(duDateTime.Ticks % s_TicksPerSecond));
+            duDateTime = duDateTime.AddTicks(-(duDateTime.Ticks % TimeSpan.TicksPerSecond));
             duDateTime = duDateTime.AddSeconds(-duDateTime.Second);
             duDateTime = duDateTime.AddMinutes((((duDateTime.Minute / 15) % 4) + 1) * 15 - duDateTime.Minute);
 
