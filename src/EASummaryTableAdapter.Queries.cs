@@ -175,7 +175,7 @@ namespace ZentaRa {
 
             EASummaryDataTable _DataTable = new EASummaryDataTable();
             _DataTable.MyTime = time;
-            _DataTable.MySection = Convert.ToInt16(GetHourSection(time));
+            _DataTable.MySection = GetHourSection(time);
            
             try
             {

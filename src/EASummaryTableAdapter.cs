@@ -45,8 +45,7 @@ namespace ZentaRa
 		{
 			// need to get number of hour and find 15 minute section that it is in.
 			short Section = GetHourSection(dt);
-			return (short)((short)(Convert.ToInt16(dt.Hour) * 10)  
-				+ Section);
+			return (short)(dt.Hour * 10 + Section);
 		}
 
 		public short Period

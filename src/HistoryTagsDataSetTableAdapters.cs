@@ -53,7 +53,7 @@ public class HistoryTagsTableAdapter
                     this.Adapter.UpdateCommand.Connection = value;
                 for (var i = 0; (i < this.CommandCollection.Length); i++)
                     if ((this.CommandCollection[i] != null))
-                        ((SqlCommand)(this.CommandCollection[i])).Connection = value;
+                        this.CommandCollection[i].Connection = value;
             }
         }
 
@@ -155,23 +155,23 @@ public class HistoryTagsTableAdapter
 
         public virtual int Insert(int? TAGID, DateTime? AtTime, float? FlValue, byte? PtType, int? PtQuality, float? FlValuePrev) {
             if ((TAGID.HasValue == true))
-                this.Adapter.InsertCommand.Parameters[0].Value = ((int)(TAGID.Value));
+                this.Adapter.InsertCommand.Parameters[0].Value = TAGID.Value;
             else
                 this.Adapter.InsertCommand.Parameters[0].Value = global::System.DBNull.Value;
             if ((AtTime.HasValue == true))
-                this.Adapter.InsertCommand.Parameters[1].Value = ((DateTime)(AtTime.Value));
+                this.Adapter.InsertCommand.Parameters[1].Value = AtTime.Value;
             else
                 this.Adapter.InsertCommand.Parameters[1].Value = global::System.DBNull.Value;
             if ((FlValue.HasValue == true))
-                this.Adapter.InsertCommand.Parameters[2].Value = ((float)(FlValue.Value));
+                this.Adapter.InsertCommand.Parameters[2].Value = FlValue.Value;
             else
                 this.Adapter.InsertCommand.Parameters[2].Value = global::System.DBNull.Value;
             if ((PtType.HasValue == true))
-                this.Adapter.InsertCommand.Parameters[3].Value = ((byte)(PtType.Value));
+                this.Adapter.InsertCommand.Parameters[3].Value = PtType.Value;
             else
                 this.Adapter.InsertCommand.Parameters[3].Value = global::System.DBNull.Value;
             if ((PtQuality.HasValue == true))
-                this.Adapter.InsertCommand.Parameters[4].Value = ((int)(PtQuality.Value));
+                this.Adapter.InsertCommand.Parameters[4].Value = PtQuality.Value;
             else
                 this.Adapter.InsertCommand.Parameters[4].Value = global::System.DBNull.Value;
             if ((FlValuePrev.HasValue == true))

@@ -100,7 +100,7 @@ namespace ZentaRa
         private DateTime NthDayOfMonthHoliday()
         {
             int day     = ((int)(m_HolidayType&14)>>1) - 1;
-            uint Nth    = ((uint)(m_HolidayType&48)>>4) + 1;
+            uint Nth    = ((m_HolidayType&48)>>4) + 1;
 
             DateTime today = DateTime.Today;
             DateTime day1  = new DateTime(today.Year, m_Month, 1);

@@ -264,7 +264,7 @@ namespace ZentaRa
             SQL.Append("SELECT * FROM [ETInterchange].[dbo].[ProjectState] WHERE [ElementID]='");
             SQL.Append(EscapeSql(ElementId));
             SQL.Append("' and [Module]='");
-            SQL.Append(EscapeSql(Module.ToString()));
+            SQL.Append(EscapeSql(Module));
             SQL.Append("' and [GID]=");
             SQL.Append(GID.ToString());
             return SQL.ToString();

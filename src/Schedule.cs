@@ -63,7 +63,7 @@ namespace ZentaRa
                 for(int i = Data.Length-1; i >= 0; --i)
                 {
                     re <<= 8;
-                    re += (byte)Data[i];
+                    re += Data[i];
                 }
             }
             return re;
@@ -404,7 +404,7 @@ namespace ZentaRa
 				for (int i = Data.Length - 1; i >= 0; --i)
 				{
 					re <<= 8;
-					re += (byte)Data[i];
+					re += Data[i];
 				}
 			}
 			return re;

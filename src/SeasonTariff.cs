@@ -234,7 +234,7 @@ namespace ZentaRa
                 return -2;
             }
 
-            TOU_STRUCT findTOU = (TOU_STRUCT)list.Find(TOU_STRUCT.FindByToday);
+            TOU_STRUCT findTOU = list.Find(TOU_STRUCT.FindByToday);
             if (findTOU == null)
             {
                 // Can be a error code
