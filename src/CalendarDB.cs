@@ -130,10 +130,9 @@ namespace ZentaRa
             strCmd.Append("UPDATE [ETInterchange].[dbo].[ITCalendar] SET [Content]=@Content WHERE [UpdateTS]=@TSUpdate");
 
             DbProviderFactory dbProvFactory = DbProviderFactories.GetFactory(cs.ProviderName);
-            string sql = strCmd.ToString();
 
             DbCommand cmd = dbProvFactory.CreateCommand();
-            cmd.CommandText = sql;
+            cmd.CommandText = strCmd.ToString();
 
             // This is a pretty hard-wired way of doing this, but it's because we're talking table level
             // functions here. This library should only support SQL server at the server name portion.

@@ -9,8 +9,7 @@ namespace ZentaRa {
 
 		private void InitConnection() {
 			_connection = new System.Data.SqlClient.SqlConnection();
-			var csDbName = _cs.ConnectionString.Replace("ETSnapshot", _databaseName);
-			this._connection.ConnectionString = csDbName;
+			this._connection.ConnectionString = _cs.ConnectionString.Replace("ETSnapshot", _databaseName);
 		}
 
 		private void InitCommandCollection() {

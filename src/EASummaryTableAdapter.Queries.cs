@@ -18,9 +18,7 @@ namespace ZentaRa {
         {
             _connection = new SqlConnection();
 
-            string ConnectionString = _cs.ConnectionString;
-
-            _connection.ConnectionString = ConnectionString;
+            _connection.ConnectionString = _cs.ConnectionString;
 		}
 
 		/// <summary>

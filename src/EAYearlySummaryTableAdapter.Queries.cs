@@ -12,8 +12,7 @@ namespace ZentaRa {
 
         private void InitConnection() {
             _connection = new SqlConnection();
-            string str = _cs.ConnectionString.Replace("ETSnapshot", _databaseName);
-            _connection.ConnectionString = str;
+            _connection.ConnectionString = _cs.ConnectionString.Replace("ETSnapshot", _databaseName);
         }
 
         private void InitCommandCollection() {

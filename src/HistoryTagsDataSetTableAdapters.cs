@@ -93,8 +93,7 @@ public class HistoryTagsTableAdapter
 
         private void InitConnection() {
             this._connection = new SqlConnection();
-            var cs = this._cs.ConnectionString.Replace("ETSnapshot", this._databaseName);
-            this._connection.ConnectionString = cs;
+            this._connection.ConnectionString = this._cs.ConnectionString.Replace("ETSnapshot", this._databaseName);
         }
 
         private void InitCommandCollection() {
@@ -122,7 +121,6 @@ public class HistoryTagsTableAdapter
 
 
         public virtual HistoryTagsDataTable GetData(int id, DateTime dt) {
-            DateTime sdt = dt;
             DateTime edt = dt.AddMinutes(15);
             var query = this.CommandCollection[0].CommandText;
             var command = new SqlCommand($"{query} WHERE TAGID=@TAGID "
@@ -130,7 +128,7 @@ public class HistoryTagsTableAdapter
                                          "AND AtTime>= CAST(@StartTime AS smalldatetime) AND AtTime < CAST(@EndTime AS smalldatetime) "
                                          + "ORDER BY AtTime", this.Connection);
             command.Parameters.Add("@TAGID", SqlDbType.Int).Value = id;
-            command.Parameters.Add("@StartTime", SqlDbType.NVarChar, 30).Value = sdt.ToString("s", DateTimeFormatInfo.InvariantInfo);
+            command.Parameters.Add("@StartTime", SqlDbType.NVarChar, 30).Value = dt.ToString("s", DateTimeFormatInfo.InvariantInfo);
             command.Parameters.Add("@EndTime", SqlDbType.NVarChar, 30).Value = edt.ToString("s", DateTimeFormatInfo.InvariantInfo);
             this.Adapter.SelectCommand = command;
 

@@ -24,16 +24,13 @@ namespace ZentaRa
         }
         public bool IsActiveToday()
         {
-            DateTime dtToday = DateTime.Today;
-
-            return IsActiveToday(dtToday);
+            return IsActiveToday(DateTime.Today);
         }
         public bool IsActiveToday(DateTime dt)
         {
             DateTime dtCompute = GetDateTime();
-            DateTime dtToday   = dt;
 
-            return (dtCompute.Year==dtToday.Year && dtCompute.Month==dtToday.Month && dtCompute.Day==dtToday.Day);
+            return (dtCompute.Year==dt.Year && dtCompute.Month==dt.Month && dtCompute.Day==dt.Day);
         }
         /// <summary>
         /// Determine if the current holiday has passed.
@@ -88,14 +85,12 @@ namespace ZentaRa
 
         private DateTime SpecificDayHoliday()
         {
-            DateTime dt = new DateTime(m_Year, m_Month, m_Day);
-            return dt;
+            return new DateTime(m_Year, m_Month, m_Day);
         }
         private DateTime AnnualByDateHoliday()
         {
             int year = DateTime.Today.Year;
-            DateTime dt = new DateTime(year, m_Month, Math.Min(m_Day, DateTime.DaysInMonth(year, m_Month)));
-            return dt;
+            return new DateTime(year, m_Month, Math.Min(m_Day, DateTime.DaysInMonth(year, m_Month)));
         }
         private DateTime NthDayOfMonthHoliday()
         {
@@ -117,8 +112,7 @@ namespace ZentaRa
                 num -= 7;
             }
 
-            DateTime dt = new DateTime(day1.Year, m_Month, num);
-            return dt;
+            return new DateTime(day1.Year, m_Month, num);
         }
 
         

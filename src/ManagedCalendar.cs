@@ -288,10 +288,8 @@ namespace ZentaRa
         }
         public int TheSeasonNow(DateTime dt)
         {
-            DateTime dtToday = dt;
-            int theMonth = dtToday.Month;
             int iReturn = 0; 
-            switch (theMonth)
+            switch (dt.Month)
             {
 		        case 1:
 			        iReturn = m_JanSeason;
@@ -334,8 +332,7 @@ namespace ZentaRa
         }
         public int TheSeasonNow()
         {
-            DateTime dtToday = DateTime.Today;
-            return TheSeasonNow(dtToday);
+            return TheSeasonNow(DateTime.Today);
         }
         public string TheSeasonNowByName(DateTime dt)
         {
@@ -680,8 +677,7 @@ namespace ZentaRa
                 XmlNode xn = col[key];
                 if (xn != null && xn.Value != null)
                 {
-                    int val = int.Parse(xn.Value);
-                    var = val;
+                    var = int.Parse(xn.Value);
                 }
             }
             catch (Exception)
@@ -696,8 +692,7 @@ namespace ZentaRa
                 XmlNode xn = col[key];
                 if (xn != null && xn.Value != null)
                 {
-                    uint val = uint.Parse(xn.Value);
-                    var = val;
+                    var = uint.Parse(xn.Value);
                 }
             }
             catch (Exception)
@@ -712,8 +707,7 @@ namespace ZentaRa
                 XmlNode xn = col[key];
                 if (xn != null && xn.Value != null)
                 {
-                    float val = float.Parse(xn.Value, System.Globalization.CultureInfo.InvariantCulture);
-                    var = val;
+                    var = float.Parse(xn.Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception)

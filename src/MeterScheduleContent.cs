@@ -59,8 +59,7 @@ namespace ZentaRa
             MeterScheduleContent schedForm = new MeterScheduleContent();
             schedForm.Copy(scheduleContent);
             serializer.Serialize(stringWriter, schedForm); // Creates the full Input stream (v2) XML we need
-            string XML = stringWriter.ToString();
-            return XML;
+            return stringWriter.ToString();
         }
 
         static internal void GetContent(string XML, ScheduleContent Content)

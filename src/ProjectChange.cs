@@ -172,11 +172,10 @@ namespace ZentaRa
 
 
             DbProviderFactory   SQLServerClient = DbProviderFactories.GetFactory(cs.ProviderName);
-            String SQLAsString = SQL.ToString();
             DbCommand   Command;
 
             Command = SQLServerClient.CreateCommand();
-            Command.CommandText = SQLAsString;
+            Command.CommandText = SQL.ToString();
 
 
             SqlParameter ParameterContent = new SqlParameter("@Content", SqlDbType.NVarChar, (null == Content) ? 0 : Content.Length);
@@ -248,11 +247,10 @@ namespace ZentaRa
 
 
             DbProviderFactory   SQLServerClient = DbProviderFactories.GetFactory(cs.ProviderName);
-            String SQLAsString = SQL.ToString();
             DbCommand   Command;
 
             Command = SQLServerClient.CreateCommand();
-            Command.CommandText = SQLAsString;
+            Command.CommandText = SQL.ToString();
 
             SqlParameter ParameterElementID = new SqlParameter("@ElementID", SqlDbType.NChar, m_ElementID.Length);
             ParameterElementID.Value = m_ElementID;
@@ -301,10 +299,9 @@ namespace ZentaRa
 
 
             DbProviderFactory provider = DbProviderFactories.GetFactory(cs.ProviderName);
-            String SQLAsString = SQL.ToString();
             DbCommand Command = provider.CreateCommand();
 
-            Command.CommandText = SQLAsString;
+            Command.CommandText = SQL.ToString();
 
             SqlParameter ParameterElementID = new SqlParameter("@ElementID", SqlDbType.NChar, m_ElementID.Length);
             ParameterElementID.Value = m_ElementID;

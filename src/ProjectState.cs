@@ -137,11 +137,10 @@ namespace ZentaRa
 
 
             DbProviderFactory SQLServerClient = DbProviderFactories.GetFactory(cs.ProviderName);
-            String SQLAsString = SQL.ToString();
             DbCommand Command;
 
             Command = SQLServerClient.CreateCommand();
-            Command.CommandText = SQLAsString;
+            Command.CommandText = SQL.ToString();
 
 
             SqlParameter ParameterContent = new SqlParameter("@Content", SqlDbType.NVarChar, Content.Length);
@@ -183,11 +182,10 @@ namespace ZentaRa
 
 
             DbProviderFactory SQLServerClient = DbProviderFactories.GetFactory(cs.ProviderName);
-            String SQLAsString = SQL.ToString();
             DbCommand Command;
 
             Command = SQLServerClient.CreateCommand();
-            Command.CommandText = SQLAsString;
+            Command.CommandText = SQL.ToString();
 
             SqlParameter ParameterElementID = new SqlParameter("@ElementID", SqlDbType.NChar, m_ElementID.Length);
             ParameterElementID.Value = m_ElementID;
@@ -206,10 +204,9 @@ namespace ZentaRa
 
 
             DbProviderFactory provider = DbProviderFactories.GetFactory(cs.ProviderName);
-            String SQLAsString = SQL.ToString();
             DbCommand Command = provider.CreateCommand();
 
-            Command.CommandText = SQLAsString;
+            Command.CommandText = SQL.ToString();
 
             SqlParameter ParameterElementID = new SqlParameter("@ElementID", SqlDbType.NChar, m_ElementID.Length);
             ParameterElementID.Value = m_ElementID;

@@ -499,7 +499,7 @@ namespace ZentaRa
         public static StringCollection GetScheduleNameKeys(InterchangeClient DBClient)
         {
             StringCollection re;
-            re = re = new StringCollection();
+            re = new StringCollection();
 
             DataTablePack dtp = new DataTablePack(DBClient.GetConnectionStringSettings(DATABASE_ENTITIES.INTERCHANGE), "Select [ScheduleName] from [ITSchedules]", false);
             if (dtp.Fill() && dtp.dt.Rows != null)
@@ -551,9 +551,8 @@ namespace ZentaRa
 
             str.Append("DELETE FROM [ETInterchange].[dbo].[ITSchedules] WHERE [ScheduleName]=@ScheduleName ");
             DbProviderFactory pf = DbProviderFactories.GetFactory(cs.ProviderName);
-            string strSQLCommand = str.ToString();
             DbCommand dcReturn = pf.CreateCommand();
-            dcReturn.CommandText = strSQLCommand;
+            dcReturn.CommandText = str.ToString();
             SqlParameter param;
             param = new SqlParameter("@ScheduleName", SqlDbType.NChar, m_ScheduleID.Length);
             param.Value = m_ScheduleID;
@@ -854,9 +853,7 @@ namespace ZentaRa
             Data["EndUTC"] = m_EndUTC;
             Data["Inactive"] = (short)m_Inactive;
 
-            string XML = GetContentXml();
-
-            Data["Content"] = XML;
+            Data["Content"] = GetContentXml();
         }
 
         #endregion

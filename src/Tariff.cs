@@ -156,9 +156,8 @@ namespace ZentaRa
             Sql.Append("', @Content)");
 
             DbProviderFactory factory = DbProviderFactories.GetFactory(cs.ProviderName);
-            string query = Sql.ToString();
             DbCommand command = factory.CreateCommand();
-            command.CommandText = query;
+            command.CommandText = Sql.ToString();
             SqlParameter parameter = new SqlParameter("@Content", SqlDbType.NVarChar, (null == this.Content) ? 0 : this.Content.Length);
             parameter.Value = (null == m_Content) ? (object)DBNull.Value : m_Content;
             command.Parameters.Add(parameter);
